@@ -1,0 +1,70 @@
+using System.Collections;
+using UnityEngine;
+
+public class LivingFurnitureEffect : MonoBehaviour
+{
+	public ParticleSystem pSystem;
+	public Color[] pickAColor;
+	[HideInInspector]
+	public Color defaultColor;
+	public Color attackColor;
+	private ParticleSystemRenderer ren;
+	private ParticleSystem.Particle[] particles;
+	public DestroyParticlesWhenOver destroyer;
+	private void Start()
+	{
+		ren = GetComponent<ParticleSystemRenderer>();
+		defaultColor = pickAColor[Random.Range(0, pickAColor.Length)];
+		ChangeColor(defaultColor);
+		pSystem.startColor = Color.white;
+	}
+	public void Begin()
+	{
+		pSystem.Emit(5);
+		pSystem.Play();
+	}
+	public void ChangeColor(Color color)
+	{
+		ren.material.SetColor("_TintColor", color);
+	}
+	public void ChangeColor(Color color, float changeTime)
+	{
+		StopAllCoroutines();
+		StartCoroutine(ChangeColorRoutine(color, changeTime));
+	}
+	private IEnumerator ChangeColorRoutine(Color color, float changeTime)
+	{
+		Color currentColor = ren.material.GetColor("_TintColor");
+		float timer = 0f;
+		while (timer < changeTime)
+		{
+			timer += Time.deltaTime;
+			float t = Mathf.Clamp01(timer / changeTime);
+			ren.material.SetColor("_TintColor", Color.Lerp(currentColor, color, t));
+			yield return null;
+		}
+	}
+	public void Die()
+	{
+		if (particles == null || particles.Length < pSystem.maxParticles)
+		{
+			particles = new ParticleSystem.Particle[pSystem.maxParticles];
+		}
+		pSystem.Stop();
+		base.transform.parent = null;
+		int particles2 = pSystem.GetParticles(particles);
+		for (int i = 0; i < particles2; i++)
+		{
+			Vector3 position = particles[i].position;
+			position.y = 0f;
+			Vector3 position2 = base.transform.position;
+			position2.y = 0f;
+			Vector3 normalized = (position2 - position).normalized;
+			normalized.y = normalized.z;
+			normalized.z = 0f;
+			particles[i].velocity = normalized * 2f;
+		}
+		pSystem.SetParticles(particles, particles2);
+		destroyer.enabled = true;
+	}
+}
