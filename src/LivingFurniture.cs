@@ -214,7 +214,7 @@ public class LivingFurniture : MonoBehaviour
 	}
 	private IEnumerator DizzyRoutine(float duration)
 	{
-		movement.Dizzy(dizzy: true);
+		movement.Dizzy(yes: true);
 		if (eyes != null)
 		{
 			FurnitureEye[] array = eyes;
@@ -224,7 +224,7 @@ public class LivingFurniture : MonoBehaviour
 			}
 		}
 		yield return new WaitForSeconds(duration);
-		movement.Dizzy(dizzy: false);
+		movement.Dizzy(yes: false);
 		if (eyes != null)
 		{
 			FurnitureEye[] array2 = eyes;
@@ -281,7 +281,7 @@ public class LivingFurniture : MonoBehaviour
 		SingletonMonoBehaviour<ParticlesManager>.instance.EmitAtPosition("weaponHit", hitEffectPos, 10);
 		SingletonMonoBehaviour<AudioHub>.instance.Play("furnitureHit", center);
 		SingletonMonoBehaviour<AudioHub>.instance.Play("livingFurnitureOuch", center);
-		movement.Hit(fatal: true);
+		movement.Hit(death: true);
 		if (cullable != null)
 		{
 			cullable.OnCull -= OnCull;

@@ -1,0 +1,8 @@
+[System.Serializable]
+public class BlockAir : Block
+{
+    public override bool IsSolid(Direction direction)
+    {
+        return false;
+    }
+}

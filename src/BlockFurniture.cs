@@ -1,0 +1,8 @@
+[System.Serializable]
+public class BlockFurniture : Block
+{
+    public override bool IsSolid(Direction direction)
+    {
+        return false;
+    }
+}

@@ -1,0 +1,10 @@
+public enum Direction
+{
+    north,
+    east,
+    south,
+    west,
+    up,
+    down,
+    none
+}

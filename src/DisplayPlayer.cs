@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DisplayPlayer : SingletonMonoBehaviour<DisplayPlayer>
+{
+	public GameObject model;
+
+	public void Display (bool on)
+	{
+		model.SetActive (on);
+	}
+}

@@ -1,0 +1,4 @@
+public class FlyingDoorShootMovement : DoorShootMovement
+{
+    public override bool useGravity => false;
+}

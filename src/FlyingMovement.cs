@@ -1,0 +1,4 @@
+public class FlyingMovement : FurnitureMovement
+{
+    public override bool useGravity => false;
+}

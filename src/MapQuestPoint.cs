@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MapQuestPoint : MonoBehaviour
+{
+	public enum Type
+	{
+		None,
+		Treasure,
+		QuestionMark
+	}
+}
