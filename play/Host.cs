@@ -124,7 +124,7 @@ NAME: part of the object's name or its parent's, any case; the nearest to the pl
 				EngineLoop.Run (1);
 				break;
 			case "hit":
-				Hitable h = Nearest<Hitable> (a [1], x => x.HasDelegate ());
+				Hitable h = Nearest<Hitable> (a [1], x => x.HasDelegate () || x is Plank);
 				o.WriteLine ("hit " + Name (h) + ": " + h.Hit (new HitData { hitBy = Scene.player.transform, hitPos = h.transform.position }));
 				EngineLoop.Run (1);
 				break;
