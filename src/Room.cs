@@ -211,6 +211,7 @@ public class Room
             foreach (LivingFurniture lf in seg.livingFurniture)
             {
                 lf.Activate(true);
+                lf.movement.Wakeup();
             }
         }
     }
