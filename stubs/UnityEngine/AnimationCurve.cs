@@ -4,16 +4,15 @@ using System;
 namespace UnityEngine {
 	[Serializable]
 	public struct Keyframe {
-		public float time, value;
+		internal float time, value;
 
 		public Keyframe (float time, float value) { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
 	public class AnimationCurve {
-		public Keyframe[] keys;
+		internal Keyframe[] keys;
 
-		public AnimationCurve () { keys = new Keyframe[0]; }
 		public AnimationCurve (params Keyframe[] keys) { this.keys = keys; }
 
 		public float Evaluate (float time) {

@@ -8,14 +8,12 @@ namespace UnityEngine {
 
 	[AttributeUsage (AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class HeaderAttribute : PropertyAttribute {
-		public readonly string header;
-		public HeaderAttribute (string header) { this.header = header; }
+		public HeaderAttribute (string header) { }
 	}
 
 	[AttributeUsage (AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public class TooltipAttribute : PropertyAttribute {
-		public readonly string tooltip;
-		public TooltipAttribute (string tooltip) { this.tooltip = tooltip; }
+		public TooltipAttribute (string tooltip) { }
 	}
 
 	[AttributeUsage (AttributeTargets.Field)]
@@ -23,12 +21,11 @@ namespace UnityEngine {
 	}
 
 	[AttributeUsage (AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute {
+	sealed class SerializeField : Attribute {
 	}
 
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute {
-		public Type m_Type0;
-		public RequireComponent (Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent (Type requiredComponent) { }
 	}
 }

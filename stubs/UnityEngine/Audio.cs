@@ -19,8 +19,8 @@ namespace UnityEngine {
 
 		public void Stop () { isPlaying = false; }
 
-		public void PlayOneShot (AudioClip clip, float volumeScale = 1f) { playCount++; }
+		public void PlayOneShot (AudioClip clip, float volumeScale) { playCount++; }
 
-		public static void PlayClipAtPoint (AudioClip clip, Vector3 position, float volume = 1f) { playedAtPoint.Add (clip); }
+		public static void PlayClipAtPoint (AudioClip clip, Vector3 position, float volume) { playedAtPoint.Add (clip); }
 	}
 }

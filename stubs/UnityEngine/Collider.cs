@@ -1,9 +1,8 @@
-// Stand-in for the Unity engine: Collider (world bounds of its box; enabled, isTrigger, material stored).
+// Stand-in for the Unity engine: Collider (world bounds of its box; enabled, isTrigger stored).
 namespace UnityEngine {
 	public class Collider : Component {
 		public bool enabled = true;
 		public bool isTrigger;
-		public PhysicMaterial material;
 
 		internal virtual Vector3 LocalCenter => Vector3.zero;
 		internal virtual Vector3 LocalSize => Vector3.zero;

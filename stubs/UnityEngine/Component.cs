@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Component (a part of a GameObject).
-using System;
-
 namespace UnityEngine {
 	public class Component : Object {
 		internal GameObject go;
@@ -9,7 +7,6 @@ namespace UnityEngine {
 		public Transform transform => go.m_Transform;
 
 		public T GetComponent<T> () => go.GetComponent<T> ();
-		public Component GetComponent (Type type) => go.GetComponent (type);
 		public T GetComponentInChildren<T> () => go.GetComponentInChildren<T> (false);
 		public T GetComponentInChildren<T> (bool includeInactive) => go.GetComponentInChildren<T> (includeInactive);
 		public T[] GetComponentsInChildren<T> () => go.GetComponentsInChildren<T> (false);

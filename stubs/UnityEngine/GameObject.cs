@@ -11,13 +11,7 @@ namespace UnityEngine {
 
 		public int layer { get; set; }
 
-		public GameObject () : this ("New Game Object") { }
 		public GameObject (string name) : this (name, false, true) { }
-		public GameObject (string name, params Type[] components) : this (name, Array.IndexOf (components, typeof (RectTransform)) >= 0, true) {
-			foreach (Type t in components)
-				if (!typeof (Transform).IsAssignableFrom (t))
-					AddComponent (t);
-		}
 
 		internal GameObject (string name, bool rect, bool scene) {
 			m_Name = name;
@@ -31,7 +25,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform => m_Transform;
-		public GameObject gameObject => this;
 		public bool activeSelf => selfActive;
 		public bool activeInHierarchy {
 			get {
@@ -64,7 +57,7 @@ namespace UnityEngine {
 
 		public T AddComponent<T> () where T : Component => (T)AddComponent (typeof (T));
 
-		public Component AddComponent (Type componentType) {
+		internal Component AddComponent (Type componentType) {
 			if (componentType == typeof (RectTransform) || componentType.Namespace == "UnityEngine.UI")
 				EnsureRectTransform ();
 			if (componentType == typeof (RectTransform)) return m_Transform;
@@ -96,19 +89,17 @@ namespace UnityEngine {
 			return default;
 		}
 
-		public Component GetComponent (Type type) {
+		internal Component GetComponent (Type type) {
 			foreach (Component c in components)
 				if (type.IsInstanceOfType (c)) return c;
 			return null;
 		}
 
-		public T GetComponentInChildren<T> () => GetComponentInChildren<T> (false);
-		public T GetComponentInChildren<T> (bool includeInactive) {
+		internal T GetComponentInChildren<T> (bool includeInactive) {
 			T[] all = GetComponentsInChildren<T> (includeInactive);
 			return all.Length > 0 ? all[0] : default;
 		}
 
-		public T[] GetComponentsInChildren<T> () => GetComponentsInChildren<T> (false);
 		public T[] GetComponentsInChildren<T> (bool includeInactive) {
 			var list = new List<T> ();
 			Collect (this, includeInactive, list);

@@ -5,7 +5,7 @@ namespace UnityEngine {
 	}
 
 	public class MeshFilter : Component {
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+		internal Mesh sharedMesh;
+		public Mesh mesh { get { return sharedMesh; } internal set { sharedMesh = value; } }
 	}
 }

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace UnityEngine {
 	public class ParticleSystem : Component {
 		public struct Particle {
-			public Vector3 position { get; set; }
-			public Vector3 velocity { get; set; }
+			public Vector3 position { get; internal set; }
+			public Vector3 velocity { set { } }
 			internal float death;
 		}
 

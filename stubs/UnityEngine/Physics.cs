@@ -44,15 +44,15 @@ namespace UnityEngine {
 		static RaycastHit Hit (Collider c, Vector3 point, Vector3 normal, float distance) =>
 			new RaycastHit { collider = c, point = point, normal = normal, distance = distance };
 
-		public static bool Raycast (Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity) {
+		public static bool Raycast (Vector3 origin, Vector3 direction, out RaycastHit hitInfo) {
 			hitInfo = default;
 			bool found = false;
-			foreach (RaycastHit h in RaycastAll(origin, direction, maxDistance))
+			foreach (RaycastHit h in RaycastAll(origin, direction, Mathf.Infinity))
 				if (!found || h.distance < hitInfo.distance) { hitInfo = h; found = true; }
 			return found;
 		}
 
-		public static RaycastHit[] RaycastAll (Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity) {
+		public static RaycastHit[] RaycastAll (Vector3 origin, Vector3 direction, float maxDistance) {
 			var hits = new List<RaycastHit>();
 			Vector3 d = direction.normalized;
 			if (d.sqrMagnitude == 0f) return hits.ToArray();
@@ -62,7 +62,7 @@ namespace UnityEngine {
 			return hits.ToArray();
 		}
 
-		public static RaycastHit[] BoxCastAll (Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation, float maxDistance = Mathf.Infinity) {
+		public static RaycastHit[] BoxCastAll (Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation, float maxDistance) {
 			var hits = new List<RaycastHit>();
 			Vector3 d = direction.normalized;
 			Bounds box = new Bounds(center, halfExtents * 2f);

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: Quaternion (Unity's Euler order: z, then x, then y).
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	public struct Quaternion {
-		public float x, y, z, w;
+		internal float x, y, z, w;
 
-		public Quaternion (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		internal Quaternion (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 		public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
@@ -19,9 +18,9 @@ namespace UnityEngine {
 				(float)(cy * cx * sz - sy * sx * cz),
 				(float)(cy * cx * cz + sy * sx * sz));
 		}
-		public static Quaternion Euler (Vector3 euler) => Euler(euler.x, euler.y, euler.z);
+		internal static Quaternion Euler (Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-		public Vector3 eulerAngles {
+		internal Vector3 eulerAngles {
 			get {
 				double xx = x * x, yy = y * y, zz = z * z;
 				double m02 = 2.0 * ((double)x * z + (double)w * y), m22 = 1.0 - 2.0 * (xx + yy);
@@ -35,7 +34,6 @@ namespace UnityEngine {
 				}
 				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap (double rad) {
@@ -44,16 +42,16 @@ namespace UnityEngine {
 			return a >= 360f ? 0f : a + 0f;
 		}
 
-		public static Quaternion AngleAxis (float angle, Vector3 axis) {
+		internal static Quaternion AngleAxis (float angle, Vector3 axis) {
 			Vector3 n = axis.normalized;
 			double h = angle * Math.PI / 360.0;
 			float s = (float)Math.Sin(h);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
 		}
 
-		public static Quaternion Inverse (Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+		internal static Quaternion Inverse (Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-		public static Quaternion FromToRotation (Vector3 fromDirection, Vector3 toDirection) {
+		internal static Quaternion FromToRotation (Vector3 fromDirection, Vector3 toDirection) {
 			Vector3 f = fromDirection.normalized, t = toDirection.normalized;
 			float d = Vector3.Dot(f, t);
 			if (d < -0.999999f) {
@@ -65,8 +63,8 @@ namespace UnityEngine {
 			return Normalized(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
 
-		public static Quaternion LookRotation (Vector3 forward) => LookRotation(forward, Vector3.up);
-		public static Quaternion LookRotation (Vector3 forward, Vector3 upwards) {
+		internal static Quaternion LookRotation (Vector3 forward) => LookRotation(forward, Vector3.up);
+		internal static Quaternion LookRotation (Vector3 forward, Vector3 upwards) {
 			Vector3 f = forward.normalized;
 			if (f.sqrMagnitude == 0f) return identity;
 			Vector3 r = Vector3.Cross(upwards, f);
@@ -103,17 +101,14 @@ namespace UnityEngine {
 			a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
 			a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 
-		public static Vector3 operator * (Quaternion q, Vector3 v) {
-			float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
-			float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2, xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
-			float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
+		internal Vector3 Rotate (Vector3 v) {
+			float x2 = x * 2f, y2 = y * 2f, z2 = z * 2f;
+			float xx = x * x2, yy = y * y2, zz = z * z2, xy = x * y2, xz = x * z2, yz = y * z2;
+			float wx = w * x2, wy = w * y2, wz = w * z2;
 			return new Vector3(
 				(1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
 				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
-
-		public override string ToString () =>
-			string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
 	}
 }

@@ -4,7 +4,6 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine {
 	public class Renderer : Component {
-		public bool enabled = true;
 		public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
 		Material[] m_Materials = new Material[0];
 		[System.NonSerialized] List<Material> instances = new List<Material> ();
@@ -19,7 +18,7 @@ namespace UnityEngine {
 
 		public Material sharedMaterial {
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set {
+			internal set {
 				m_Materials = m_Materials.Length > 0 ? (Material[])m_Materials.Clone () : new Material[1];
 				m_Materials[0] = value;
 			}

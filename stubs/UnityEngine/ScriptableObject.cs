@@ -5,7 +5,7 @@ namespace UnityEngine {
 	public class ScriptableObject : Object {
 		public static T CreateInstance<T> () where T : ScriptableObject => (T)CreateInstance (typeof (T));
 
-		public static ScriptableObject CreateInstance (Type type) {
+		internal static ScriptableObject CreateInstance (Type type) {
 			var o = (ScriptableObject)Activator.CreateInstance (type, true);
 			EngineLoop.Call (o, Messages.Of (type).awake);
 			return o;

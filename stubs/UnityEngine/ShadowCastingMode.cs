@@ -1,4 +1,4 @@
 // Stand-in for the Unity engine: shadow casting modes.
 namespace UnityEngine.Rendering {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 }

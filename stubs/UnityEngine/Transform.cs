@@ -38,11 +38,11 @@ namespace UnityEngine {
 		internal Vector3 lossyScale => m_Parent == null ? ls : Vector3.Scale (m_Parent.lossyScale, ls);
 
 		public Vector3 forward {
-			get { return rotation * Vector3.forward; }
+			get { return rotation.Rotate (Vector3.forward); }
 			set { rotation = Quaternion.LookRotation (value); }
 		}
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
+		public Vector3 up => rotation.Rotate (Vector3.up);
+		public Vector3 right => rotation.Rotate (Vector3.right);
 
 		public Transform parent {
 			get { return m_Parent; }
@@ -75,14 +75,14 @@ namespace UnityEngine {
 		}
 
 		public Vector3 TransformPoint (Vector3 position) {
-			Vector3 p = lp + lr * Vector3.Scale (ls, position);
+			Vector3 p = lp + lr.Rotate (Vector3.Scale (ls, position));
 			return m_Parent == null ? p : m_Parent.TransformPoint (p);
 		}
 		public Vector3 InverseTransformPoint (Vector3 position) {
 			Vector3 p = m_Parent == null ? position : m_Parent.InverseTransformPoint (position);
-			return Divide (Quaternion.Inverse (lr) * (p - lp), ls);
+			return Divide (Quaternion.Inverse (lr).Rotate (p - lp), ls);
 		}
-		public Vector3 TransformDirection (Vector3 direction) => rotation * direction;
+		public Vector3 TransformDirection (Vector3 direction) => rotation.Rotate (direction);
 
 		static Vector3 Divide (Vector3 v, Vector3 s) =>
 			new Vector3 (s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
@@ -103,7 +103,7 @@ namespace UnityEngine {
 
 		public void RotateAround (Vector3 point, Vector3 axis, float angle) {
 			Quaternion q = Quaternion.AngleAxis (angle, axis);
-			position = point + q * (position - point);
+			position = point + q.Rotate (position - point);
 			rotation = q * rotation;
 		}
 

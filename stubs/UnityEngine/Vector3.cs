@@ -1,13 +1,11 @@
 // Stand-in for the Unity engine: Vector3.
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	public struct Vector3 : IEquatable<Vector3> {
 		public float x, y, z;
 
 		public Vector3 (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3 (float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public static Vector3 zero => new Vector3(0f, 0f, 0f);
 		public static Vector3 one => new Vector3(1f, 1f, 1f);
@@ -16,9 +14,8 @@ namespace UnityEngine {
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
 		public static Vector3 back => new Vector3(0f, 0f, -1f);
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
-		public static Vector3 left => new Vector3(-1f, 0f, 0f);
 
-		public float sqrMagnitude => x * x + y * y + z * z;
+		internal float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public Vector3 normalized {
 			get {
@@ -32,7 +29,7 @@ namespace UnityEngine {
 		public static Vector3 Cross (Vector3 lhs, Vector3 rhs) =>
 			new Vector3(lhs.y * rhs.z - lhs.z * rhs.y, lhs.z * rhs.x - lhs.x * rhs.z, lhs.x * rhs.y - lhs.y * rhs.x);
 		public static float Distance (Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static Vector3 Scale (Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+		internal static Vector3 Scale (Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static float Angle (Vector3 from, Vector3 to) {
 			double d = Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
 			if (d < 1e-15) return 0f;
@@ -42,7 +39,7 @@ namespace UnityEngine {
 			t = Mathf.Clamp01(t);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
-		public static Vector3 MoveTowards (Vector3 current, Vector3 target, float maxDistanceDelta) {
+		internal static Vector3 MoveTowards (Vector3 current, Vector3 target, float maxDistanceDelta) {
 			Vector3 d = target - current;
 			float m = d.magnitude;
 			if (m <= maxDistanceDelta || m == 0f) return target;
@@ -64,7 +61,7 @@ namespace UnityEngine {
 			}
 			float delta = tm - cm;
 			float mag = delta > 0f ? cm + Math.Min(delta, maxMagnitudeDelta) : cm - Math.Min(-delta, maxMagnitudeDelta);
-			return Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * cn * mag;
+			return Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis).Rotate(cn) * mag;
 		}
 
 		public static Vector3 operator + (Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -79,7 +76,5 @@ namespace UnityEngine {
 		public bool Equals (Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
 		public override bool Equals (object other) => other is Vector3 v && Equals(v);
 		public override int GetHashCode () => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
-		public override string ToString () =>
-			string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 	}
 }

@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine: Vector4.
 namespace UnityEngine {
 	public struct Vector4 {
-		public float x, y, z, w;
+		internal float x, y, z, w;
 
-		public Vector4 (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		internal Vector4 (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 		public static implicit operator Vector4 (Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
 	}
