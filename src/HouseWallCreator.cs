@@ -85,6 +85,12 @@ public class HouseWallCreator
     {
         int from = size / 2 - doorWidth / 2 + 1;
         Fill(null, dir, Along(dir, wall, from, 1), Along(dir, wall, from + doorWidth - 1, doorHeight));
+
+        // the way through the door stays free of furniture on both sides
+        int depth = FurnitureCreator.spacing;
+        bool alongX = dir == Direction.north || dir == Direction.south;
+        WorldPos corner = data.worldPos + Along(dir, wall, from, 1) - new WorldPos(alongX ? 0 : depth, 0, alongX ? depth : 0);
+        furnitureCreator.FillFurnitureSpace(corner, alongX ? doorWidth : depth * 2 + 1, alongX ? depth * 2 + 1 : doorWidth);
     }
 
     private void CreateStairs(RoomSegment bottom, RoomSegment top)

@@ -11,10 +11,15 @@ public class FurnitureTests : GameTest
 		return Scene.House.data.GetRoom (new WorldPos (x, floor, z)).livingFurniture [0];
 	}
 
-	public static string Near (LivingFurniture lf, float dz)
+	public static LivingFurniture Living (string name)
 	{
-		Vector3 p = lf.transform.position;
-		return string.Format (CultureInfo.InvariantCulture, "at {0} {1} {2}", p.x, p.y, p.z + dz);
+		return Scene.House.data.segments.Cast<RoomSegment> ().SelectMany (s => s.livingFurniture).First (lf => lf.name.Contains (name));
+	}
+
+	public static string Near (Component c, float ahead)
+	{
+		Vector3 p = c.transform.position + c.transform.forward * ahead;
+		return string.Format (CultureInfo.InvariantCulture, "at {0} {1} {2}", p.x, p.y, p.z);
 	}
 
 	[Fact]
@@ -25,6 +30,7 @@ public class FurnitureTests : GameTest
 		Assert.False (chair.enabled);
 		Assert.Equal (State.Sleeping, chair.movement.state);
 		Run ("goto 3 0 0");
+		Run (Near (far, 0.6f));
 		Run (Near (chair, 0.6f));
 		Assert.Equal (State.Wakeup, chair.movement.state);
 		Assert.True (chair.enabled);
@@ -60,7 +66,7 @@ public class FurnitureTests : GameTest
 	[Fact]
 	public void WeakPointStaggersFromTheFrontAndSleepersWakeHit ()
 	{
-		LivingFurniture wardrobe = Living (1, 0, 0);
+		LivingFurniture wardrobe = Living ("Wardrobe");
 		Run ("frames 10");
 		HitData hit = new HitData { hitBy = Scene.player.transform, hitPos = wardrobe.transform.position };
 		Scene.player.transform.rotation = wardrobe.transform.rotation * Quaternion.Euler (0, 180, 0);
@@ -78,12 +84,12 @@ public class FurnitureTests : GameTest
 	[Fact]
 	public void PropHitMakesDizzyAndFlyingFurnitureFall ()
 	{
-		LivingFurniture clock = Living (4, 0, 0);
+		LivingFurniture clock = Living ("WallClock");
 		Assert.IsType<FlyingMovement> (clock.movement);
-		Assert.IsType<FlyingDoorShootMovement> (Living (4, 1, 3).movement);
-		Assert.IsType<FurnitureMovement> (Living (3, 0, 0).movement);
+		Assert.IsType<FlyingDoorShootMovement> (Living ("WallCabinet").movement);
+		Assert.IsType<FurnitureMovement> (Living ("Chair").movement);
 		Run ("click 0");
-		Run ("goto 4 0 0");
+		Run (Near (clock, 2));
 		Rigidbody body = clock.GetComponent<Rigidbody> ();
 		Assert.False (body.useGravity || body.isKinematic);
 		Prop prop = EngineLoop.Objects.Select (go => go.GetComponent<Prop> ()).First (p => p != null);
@@ -102,10 +108,11 @@ public class FurnitureTests : GameTest
 	[Fact]
 	public void DoorShootingFurnitureChargesAndShootsAProp ()
 	{
-		LivingFurniture wardrobe = Living (1, 0, 0);
+		LivingFurniture wardrobe = Living ("Wardrobe");
 		Assert.IsType<DoorShootMovement> (wardrobe.movement);
 		Run ("click 0");
-		Run ("goto 1 0 0");
+		Run (Near (wardrobe, 0.5f));
+		Run (Near (wardrobe, 2));
 		Run ("frames 40");
 		ProjectileShooter shooter = wardrobe.GetComponentInChildren<ProjectileShooter> ();
 		Assert.Equal (State.AttackPreparation, wardrobe.movement.state);

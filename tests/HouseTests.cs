@@ -36,7 +36,8 @@ public class HouseTests : GameTest
 				if (d.Key == Direction.up || d.Key == Direction.down) {
 					continue;
 				}
-				Assert.IsType<BlockAir> (world.GetBlock (d.Value.position + WorldPos.up));
+				Assert.IsType<BlockFurniture> (world.GetBlock (d.Value.position + WorldPos.up));
+				Assert.IsType<BlockAir> (world.GetBlock (d.Value.position + WorldPos.up * 2));
 				Assert.Equal (d.Value.type == Doorway.DoorType.ElectricLocked, d.Value.door is ElectricLockDoor && d.Value.door.locked);
 			}
 		}

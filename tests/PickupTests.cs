@@ -17,6 +17,11 @@ public abstract class T2Test : GameTest
 		return t;
 	}
 
+	protected static DestroyableFurniture Chair (string prop)
+	{
+		return EngineLoop.Objects.Select (g => g.GetComponent<DestroyableFurniture> ()).First (c => c != null && c.GetComponentInChildren<Prop> ()?.name.Contains (prop) == true);
+	}
+
 	protected static int Emitted (string particles)
 	{
 		return ParticlesManager.instance.GetParticleSystem (particles).emitCount;
@@ -29,7 +34,8 @@ public class PickupTests : T2Test
 	public void KeyFromAPresentIsPickedUp ()
 	{
 		Run ("click 0");
-		Run ("goto 1 0 2");
+		Put<Present> ("Present").tempContents = "Props/Treasures/Key";
+		Run ("frames 1");
 		Run ("interact Present");
 		Run ("frames 30");
 		string shown = Run ("interact Key");

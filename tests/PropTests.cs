@@ -44,9 +44,10 @@ public class PropTests : T2Test
 	public void OnlyAThrownFragilePropBreaksOnLanding ()
 	{
 		Run ("click 0");
-		Run ("goto 1 0 0");
+		DestroyableFurniture chair = Chair ("Vase");
+		Run (FurnitureTests.Near (chair, 0.5f));
 		Prop vase = Near<Prop> ("Vase"), book = Near<Prop> ("Book");
-		Collider seat = vase.transform.parent.parent.parent.GetComponent<Collider> ();
+		Collider seat = chair.GetComponent<Collider> ();
 		Run ("throw Book");
 		Run ("throw Vase");
 		Assert.True (vase == null);
@@ -116,9 +117,9 @@ public class PropTests : T2Test
 	public void HitDestroyableFurnitureSplitsIntoTrashAndFreesItsProps ()
 	{
 		Run ("click 0");
-		Run ("goto 1 0 2");
-		DestroyableFurniture chair = Near<DestroyableFurniture> ("Chair");
-		Prop prop = chair.propPositions [0].GetComponentInChildren<Prop> ();
+		DestroyableFurniture chair = Chair ("");
+		Run (FurnitureTests.Near (chair, 0.5f));
+		Prop prop = chair.GetComponentInChildren<Prop> ();
 		int trash = EngineLoop.Objects.Count (g => g.GetComponent<Trash> ()), dust = Emitted ("breakDust"), debris = Emitted ("woodDebris");
 		Assert.Contains (": Default", Run ("hit Chair"));
 		Assert.True (chair == null);

@@ -63,19 +63,19 @@ public class WorldTests : GameTest
 	[Fact]
 	public void ProjectileFliesPastItsShooterAndHitsThePlayersBody ()
 	{
-		LivingFurniture wardrobe = FurnitureTests.Living (1, 0, 0);
+		LivingFurniture wardrobe = FurnitureTests.Living ("Wardrobe");
 		Run ("click 0");
 		ProjectileShooter shooter = wardrobe.GetComponentInChildren<ProjectileShooter> ();
-		RoomStyle style = Scene.House.data.GetRoom (new WorldPos (1, 0, 0)).partOfRoom.GetRoomStyle ();
+		RoomStyle style = Scene.House.GetRoomsegment (wardrobe.transform.position).partOfRoom.GetRoomStyle ();
 		shooter.SetStyle (style);
-		shooter.transform.rotation = Quaternion.identity;
+		shooter.transform.rotation = wardrobe.transform.rotation;
 		shooter.Shoot ();
 		Projectile shot = Find<Projectile> ();
 		Assert.Contains (shot.propHolder.GetChild (0).name.Replace ("(Clone)", ""), style.propNames);
-		Vector3 start = shot.transform.position;
+		Vector3 start = shot.transform.position, ahead = wardrobe.transform.forward;
 		Run ("frames 10");
-		Assert.True (Vector3.Distance (start + Vector3.forward, shot.transform.position) < 1e-3f);
-		Scene.player.transform.position = shot.transform.position + new Vector3 (0, -0.8f, 1);
+		Assert.True (Vector3.Distance (start + ahead, shot.transform.position) < 1e-3f);
+		Scene.player.transform.position = shot.transform.position + ahead + Vector3.down * 0.8f;
 		Run ("frames 10");
 		Assert.True (shot == null);
 		Assert.Contains ("life 0.80/1.00", Run ("status"));
