@@ -14,7 +14,7 @@ public class GameController : SingletonMonoBehaviour<GameController>
 	public Material[] interactableNonHover;
 	public Material[] interactableHover;
 	public LifeMeter playerLife;
-	float lastEscTime;
+	float lastEscTime = -1;
 
 	public PlayerStats playerStats = new PlayerStats ();
 
