@@ -56,7 +56,7 @@ public class BlockBrush2
         {
             SetTileToAdjacentRoom(seg, wallAtDir, house);
             getAdjWallpaperDir = Direction.north;
-            SetTileToAdjacentRoom(seg, getAdjWallpaperDir, house);
+            SetTileToAdjacentRoom(seg, DirectionHelper.Opposite(getAdjWallpaperDir), house);
         }
         else
         {

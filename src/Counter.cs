@@ -25,7 +25,7 @@ public class Counter : MonoBehaviour
 		{
 			text.text = count.ToString();
 		}
-		if (icon != null)
+		if (icon != null && base.gameObject.activeInHierarchy)
 		{
 			StopAllCoroutines();
 			StartCoroutine(AnimateIconRoutine());

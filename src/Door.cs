@@ -197,7 +197,7 @@ public class Door : Cullable {
 				forceParticles.transform.forward = dirIn.ToVector3();
 			}
 		} else if (forceParticles != null) {
-			forceParticles.Stop();
+			forceParticles.gameObject.AddComponent<DestroyParticlesWhenOver>().StopAndDestroy();
 		}
 	}
 }

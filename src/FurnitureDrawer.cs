@@ -37,7 +37,7 @@ public class FurnitureDrawer : MonoBehaviour {
 			isOpen = false;
 			hitable.enabled = false;
 			StopAllCoroutines();
-			StartCoroutine(OpenRoutine(GameController.instance.closeDrawerCurve, 0));
+			StartCoroutine(OpenRoutine(GameController.instance.closeDrawerCurve, defaultPos.z));
 		}
 	}
 
@@ -66,7 +66,7 @@ public class FurnitureDrawer : MonoBehaviour {
 
 	public void Open() {
 		AnimationCurve curve = isOpen ? GameController.instance.closeDrawerCurve : GameController.instance.openDrawerCurve;
-		float endPos = isOpen ? 0 : defaultPos.z + 1;
+		float endPos = isOpen ? defaultPos.z : defaultPos.z + 1;
 
 		isOpen = !isOpen;
 		hitable.enabled = isOpen;

@@ -540,6 +540,7 @@ public class FurnitureMovement : MonoBehaviour
         else Gizmos.color = Color.green;
 
         Gizmos.DrawSphere(transform.position + Vector3.up * 2, 0.1f);
+        if (player == null) return;
         Vector3 targetPos = player.position;
         if (state == State.AltTarget) targetPos = altTargetPos;
         Gizmos.DrawLine(transform.position + Vector3.up * 2, transform.position + (targetPos - transform.position).normalized + Vector3.up * 2);

@@ -203,6 +203,7 @@ public class HouseRoomGenerator
             {
                 Debug.LogError("No room can connect to the open rooms left. Unhandled!");
                 Debug.Break();
+                break;
             }
 
             // if this happens for the first time, on the main path

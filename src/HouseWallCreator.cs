@@ -139,8 +139,6 @@ public class HouseWallCreator
         BlockBrush2 brush = new BlockBrush2();
         if (seg != null)
         {
-            // SetForWall leaves the south face unset for floors and ceilings
-            brush.SetForWall(seg, Direction.south, data);
             brush.SetForWall(seg, dir, data);
         }
 

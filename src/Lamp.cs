@@ -13,5 +13,6 @@ public class Lamp : LightSource {
 
 	public void OnSetElectrify(bool setOn) {
 		enabled = setOn;
+		light.gameObject.SetActive(setOn);
 	}
 }

@@ -26,6 +26,11 @@ public class LivingFurniture : MonoBehaviour
 		if (!enabled)
 		{
 			enabled = true;
+			if (isInKillRoom)
+			{
+				this.isInKillRoom = true;
+				movement.IsInKillRoom(true);
+			}
 			body.useGravity = movement.useGravity;
 			body.isKinematic = false;
 			body.velocity = Vector3.zero;
@@ -305,7 +310,7 @@ public class LivingFurniture : MonoBehaviour
 		int lightStreaks = 5;
 		for (int streaks = 0; streaks < lightStreaks; streaks++)
 		{
-			ps.startRotation = -90f + 180f / (float)lightStreaks * (float)streaks;
+			ps.startRotation = (-90f + 180f / (float)lightStreaks * (float)streaks) * Mathf.Deg2Rad;
 			ps.Emit(1);
 		}
 		SingletonMonoBehaviour<ParticlesManager>.instance.EmitAtPosition("furnitureKilledSmoke", explodePos, 20);

@@ -22,7 +22,7 @@ public class Projectile : Hazard
 	}
 	private void OnTriggerEnter(Collider other)
 	{
-		if ((bool)parent && other.transform.IsChildOf(parent))
+		if (isDestroyed || (bool)parent && other.transform.IsChildOf(parent))
 		{
 			return;
 		}
@@ -35,6 +35,7 @@ public class Projectile : Hazard
 	}
 	private void Remove()
 	{
+		isDestroyed = true;
 		stopParticles.transform.parent = null;
 		stopParticles.StopAndDestroy();
 		SingletonMonoBehaviour<ParticlesManager>.instance.EmitAtPosition("projectileDestroy", base.transform.position, 20);

@@ -94,6 +94,7 @@ public class DoorTests : GameTest
 			Assert.Equal (s.position.y == 0, s.hasElectricity);
 			foreach (LightSource lamp in s.lightSources) {
 				Assert.Equal (s.position.y == 0, lamp.enabled);
+				Assert.Equal (s.position.y == 0, lamp.GetComponentInChildren<Light> (true).gameObject.activeSelf);
 				lamps += lamp.enabled ? 1 : 0;
 			}
 		}

@@ -52,6 +52,9 @@ public class HouseTests : GameTest
 		Assert.NotEmpty (All<LivingFurniture> ());
 		Assert.NotEmpty (All<Present> ());
 		Assert.NotEmpty (All<Prop> ());
+		BlockBrush2 brush = new BlockBrush2 ();
+		brush.SetForWall (data.GetRoom (new WorldPos (2, 1, 2)), Direction.down, data);
+		Assert.Same (data.GetRoom (new WorldPos (2, 1, 1)).partOfRoom.GetRoomTileSet ().GetWallpaper (Direction.north), brush.south);
 
 		string layout = Layout ();
 		StringWriter log = new StringWriter ();

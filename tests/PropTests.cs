@@ -98,18 +98,22 @@ public class PropTests : T2Test
 	{
 		Run ("click 0");
 		Run ("goto 3 0 3");
-		FurnitureDrawer drawer = Near<FurnitureDrawer> ("Drawer");
+		Furniture dresser = Put<Furniture> ("Furniture/Dresser");
+		dresser.transform.position = Scene.player.transform.position;
+		FurnitureDrawer drawer = dresser.GetComponentInChildren<FurnitureDrawer> ();
+		drawer.transform.localPosition += Vector3.forward * 0.1f;
+		Run ("frames 1");
 		Run ("interact " + drawer.name);
 		Run ("frames 25");
-		Assert.Equal (1, drawer.transform.localPosition.z, 3);
+		Assert.Equal (1.1f, drawer.transform.localPosition.z, 3);
 		Run ("interact " + drawer.name);
 		Run ("frames 25");
-		Assert.Equal (0, drawer.transform.localPosition.z, 3);
+		Assert.Equal (0.1f, drawer.transform.localPosition.z, 3);
 		Run ("interact " + drawer.name);
 		Run ("frames 25");
 		Run ("hit " + drawer.name);
 		Run ("frames 25");
-		Assert.Equal (0, drawer.transform.localPosition.z, 3);
+		Assert.Equal (0.1f, drawer.transform.localPosition.z, 3);
 		Assert.False (drawer.GetComponent<Collider> ().isTrigger);
 	}
 

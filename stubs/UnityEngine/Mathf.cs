@@ -5,6 +5,7 @@ namespace UnityEngine {
 	public struct Mathf {
 		internal const float PI = (float)Math.PI;
 		internal const float Rad2Deg = 180f / PI;
+		public const float Deg2Rad = PI / 180f;
 		internal const float Infinity = float.PositiveInfinity;
 		internal static readonly float Epsilon = float.Epsilon;
 
