@@ -68,9 +68,9 @@ public class FurnitureMovement : MonoBehaviour
         }
     }
 
-    public virtual void Dizzy(bool yes)
+    public virtual void Dizzy(bool dizzy)
     {
-        if (yes)
+        if (dizzy)
         {
             body.useGravity = true;
 

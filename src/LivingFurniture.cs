@@ -37,40 +37,40 @@ public class LivingFurniture : MonoBehaviour
 			body.angularVelocity = Vector3.zero;
 			if (firstActivation)
 			{
-				Vector3 localEulerAngles = base.transform.localEulerAngles;
+				Vector3 localEulerAngles = transform.localEulerAngles;
 				localEulerAngles.x = 0f;
 				localEulerAngles.z = 0f;
-				base.transform.localEulerAngles = localEulerAngles;
-				base.transform.position = startPosition;
+				transform.localEulerAngles = localEulerAngles;
+				transform.position = startPosition;
 			}
 		}
 	}
 	private void Start()
 	{
 		enabled = false;
-		startPosition = base.transform.position;
+		startPosition = transform.position;
 		SetMaterial();
 		CreateBody();
 		hitable = GetComponent<Hitable>();
 		if (hitable == null)
 		{
-			hitable = base.gameObject.AddComponent<Hitable>();
+			hitable = gameObject.AddComponent<Hitable>();
 		}
 		hitable.OnHit += OnHit;
-		DestroyableFurniture component = GetComponent<DestroyableFurniture>();
-		if (component != null)
+		DestroyableFurniture destroyable = GetComponent<DestroyableFurniture>();
+		if (destroyable != null)
 		{
-			component.RemoveHitListener();
+			destroyable.RemoveHitListener();
 		}
 		else
 		{
 			health = 2f;
 		}
-		Furniture component2 = GetComponent<Furniture>();
-		health = component2.health;
+		Furniture furniture = GetComponent<Furniture>();
+		health = furniture.health;
 		if (health <= 0f)
 		{
-			if (component == null)
+			if (destroyable == null)
 			{
 				health = 2f;
 			}
@@ -79,33 +79,33 @@ public class LivingFurniture : MonoBehaviour
 				health = 1f;
 			}
 		}
-		weakPoint = component2.weakPoint;
-		trashIsBox = component2.trashIsBox;
+		weakPoint = furniture.weakPoint;
+		trashIsBox = furniture.trashIsBox;
 		splitable = GetComponent<SplitableToTrash>();
 		if (splitable == null)
 		{
-			splitable = base.gameObject.AddComponent<SplitableToTrash>();
+			splitable = gameObject.AddComponent<SplitableToTrash>();
 		}
 		auraEffect = Object.Instantiate(SingletonMonoBehaviour<LivingFurnitureHelper>.instance.livingFurnitureParticlesPrefab);
-		auraEffect.transform.parent = base.transform;
+		auraEffect.transform.parent = transform;
 		Bounds bounds = GetComponent<Collider>().bounds;
 		Vector3 size = bounds.size;
 		auraEffect.transform.position = bounds.center;
 		auraEffect.transform.localScale = new Vector3(size.x + 0.24f, 1f, size.z + 0.24f);
 		PickMovement();
 		anim = Object.Instantiate(SingletonMonoBehaviour<LivingFurnitureHelper>.instance.animatorPrefab);
-		anim.Init(base.transform);
+		anim.Init(transform);
 		movement.furnitureAnimator = anim;
 		if (isInKillRoom)
 		{
 			movement.IsInKillRoom(true);
 		}
 		CreateEyes();
-		base.name = "(L) " + base.name + "   t:" + Time.realtimeSinceStartup;
+		name = "(L) " + name + "   t:" + Time.realtimeSinceStartup;
 	}
 	private void OnCull(bool isActive)
 	{
-		RoomSegment roomsegment = SingletonMonoBehaviour<RoomController>.instance.currentHouse.GetRoomsegment(base.transform.position);
+		RoomSegment roomsegment = SingletonMonoBehaviour<RoomController>.instance.currentHouse.GetRoomsegment(transform.position);
 		Room partOfRoom = roomsegment.partOfRoom;
 		if (inRoom == null)
 		{
@@ -120,44 +120,44 @@ public class LivingFurniture : MonoBehaviour
 	}
 	private void PickMovement()
 	{
-		FurnitureDoor[] componentsInChildren = GetComponentsInChildren<FurnitureDoor>();
-		bool flag = componentsInChildren != null && componentsInChildren.Length > 0;
-		Furniture component = GetComponent<Furniture>();
-		if (component.hangingHeight > 0)
+		FurnitureDoor[] doors = GetComponentsInChildren<FurnitureDoor>();
+		bool hasDoors = doors != null && doors.Length > 0;
+		Furniture furniture = GetComponent<Furniture>();
+		if (furniture.hangingHeight > 0)
 		{
-			if (flag)
+			if (hasDoors)
 			{
-				FlyingDoorShootMovement flyingDoorShootMovement = base.gameObject.AddComponent<FlyingDoorShootMovement>();
-				flyingDoorShootMovement.door = componentsInChildren[Random.Range(0, componentsInChildren.Length)];
+				FlyingDoorShootMovement flyingDoorShootMovement = gameObject.AddComponent<FlyingDoorShootMovement>();
+				flyingDoorShootMovement.door = doors[Random.Range(0, doors.Length)];
 				movement = flyingDoorShootMovement;
 			}
 			else
 			{
-				movement = base.gameObject.AddComponent<FlyingMovement>();
+				movement = gameObject.AddComponent<FlyingMovement>();
 			}
 		}
-		else if (flag)
+		else if (hasDoors)
 		{
-			DoorShootMovement doorShootMovement = base.gameObject.AddComponent<DoorShootMovement>();
-			doorShootMovement.door = componentsInChildren[Random.Range(0, componentsInChildren.Length)];
+			DoorShootMovement doorShootMovement = gameObject.AddComponent<DoorShootMovement>();
+			doorShootMovement.door = doors[Random.Range(0, doors.Length)];
 			movement = doorShootMovement;
 		}
 		else
 		{
-			movement = base.gameObject.AddComponent<FurnitureMovement>();
+			movement = gameObject.AddComponent<FurnitureMovement>();
 		}
 	}
 	private void CreateEyes()
 	{
 		FurnitureEye eyePrefab = SingletonMonoBehaviour<LivingFurnitureHelper>.instance.eyePrefab;
 		int index = Random.Range(0, eyePrefab.brows.Length);
-		Furniture component = GetComponent<Furniture>();
-		int num = component.eyePositions.Length;
-		eyes = new FurnitureEye[num];
-		for (int i = 0; i < num; i++)
+		Furniture furniture = GetComponent<Furniture>();
+		int eyeCount = furniture.eyePositions.Length;
+		eyes = new FurnitureEye[eyeCount];
+		for (int i = 0; i < eyeCount; i++)
 		{
 			FurnitureEye furnitureEye = Object.Instantiate(eyePrefab);
-			furnitureEye.transform.parent = component.eyePositions[i];
+			furnitureEye.transform.parent = furniture.eyePositions[i];
 			furnitureEye.transform.localPosition = Vector3.zero;
 			furnitureEye.transform.localRotation = Quaternion.identity;
 			furnitureEye.transform.localScale = Vector3.one;
@@ -169,10 +169,10 @@ public class LivingFurniture : MonoBehaviour
 	private void SetMaterial()
 	{
 		Material livingFurnitureMaterial = SingletonMonoBehaviour<LivingFurnitureHelper>.instance.livingFurnitureMaterial;
-		Renderer[] componentsInChildren = GetComponentsInChildren<Renderer>();
-		foreach (Renderer renderer in componentsInChildren)
+		Renderer[] renderers = GetComponentsInChildren<Renderer>();
+		foreach (Renderer renderer in renderers)
 		{
-			if (!(renderer.sharedMaterial.mainTexture != null))
+			if (renderer.sharedMaterial.mainTexture == null)
 			{
 				renderer.material = livingFurnitureMaterial;
 			}
@@ -183,12 +183,12 @@ public class LivingFurniture : MonoBehaviour
 		body = GetComponent<Rigidbody>();
 		if (body == null)
 		{
-			body = base.gameObject.AddComponent<Rigidbody>();
+			body = gameObject.AddComponent<Rigidbody>();
 		}
 		body.drag = 1f;
 		body.angularDrag = 0.1f;
 		Bounds bounds = GetComponent<Collider>().bounds;
-		Vector3 center = bounds.center - base.transform.position;
+		Vector3 center = bounds.center - transform.position;
 		center = body.centerOfMass;
 		center.y = 0.2f;
 		body.centerOfMass = center;
@@ -205,37 +205,35 @@ public class LivingFurniture : MonoBehaviour
 			return;
 		}
 		auraEffect.ChangeColor(auraEffect.defaultColor);
-		float num = 2f;
+		float duration = 2f;
 		if (movement.state == FurnitureMovement.State.Attacking)
 		{
-			num = 8f;
+			duration = 8f;
 		}
 		if (movement.state == FurnitureMovement.State.AttackPreparation)
 		{
-			num = 5f;
+			duration = 5f;
 		}
-		SingletonMonoBehaviour<AudioHub>.instance.Play("livingFurnitureDizzyHit", base.transform.position + Vector3.up);
-		StartCoroutine(DizzyRoutine(num));
+		SingletonMonoBehaviour<AudioHub>.instance.Play("livingFurnitureDizzyHit", transform.position + Vector3.up);
+		StartCoroutine(DizzyRoutine(duration));
 	}
 	private IEnumerator DizzyRoutine(float duration)
 	{
-		movement.Dizzy(yes: true);
+		movement.Dizzy(dizzy: true);
 		if (eyes != null)
 		{
-			FurnitureEye[] array = eyes;
-			foreach (FurnitureEye furnitureEye in array)
+			foreach (FurnitureEye furnitureEye in eyes)
 			{
 				furnitureEye.SetDizzy(on: true);
 			}
 		}
 		yield return new WaitForSeconds(duration);
-		movement.Dizzy(yes: false);
+		movement.Dizzy(dizzy: false);
 		if (eyes != null)
 		{
-			FurnitureEye[] array2 = eyes;
-			foreach (FurnitureEye furnitureEye2 in array2)
+			foreach (FurnitureEye furnitureEye in eyes)
 			{
-				furnitureEye2.SetDizzy(on: false);
+				furnitureEye.SetDizzy(on: false);
 			}
 		}
 	}
@@ -247,15 +245,14 @@ public class LivingFurniture : MonoBehaviour
 		}
 		if (weakPoint)
 		{
-			if (Vector3.Angle(base.transform.forward, hitData.hitBy.forward) > 50f)
+			if (Vector3.Angle(transform.forward, hitData.hitBy.forward) > 50f)
 			{
 				SingletonMonoBehaviour<ParticlesManager>.instance.EmitAtPosition("stagger", hitData.hitPos, 4);
 				return Hitable.HitResult.Stagger;
 			}
 		}
 		lastHitTime = Time.time;
-		float num = 0.5f;
-		health -= (float)hitData.strength * num;
+		health -= hitData.strength * 0.5f;
 		ParticleSystem particleSystem = SingletonMonoBehaviour<ParticlesManager>.instance.GetParticleSystem("woodDebrisHit");
 		particleSystem.transform.position = hitData.hitPos;
 		particleSystem.transform.LookAt(hitData.hitBy.position);
@@ -266,20 +263,20 @@ public class LivingFurniture : MonoBehaviour
 		particleSystem.Emit(10);
 		Bounds bounds = GetComponent<Collider>().bounds;
 		Vector3 center = bounds.center;
-		Vector3 normalized = (hitData.hitBy.position - base.transform.position).normalized;
-		Vector3 hitEffectPos = center + normalized;
+		Vector3 toHitter = (hitData.hitBy.position - transform.position).normalized;
+		Vector3 hitEffectPos = center + toHitter;
 		if (health > 0f)
 		{
 			SingletonMonoBehaviour<ParticlesManager>.instance.EmitAtPosition("weaponHit", hitEffectPos, 10);
 			SingletonMonoBehaviour<AudioHub>.instance.Play("furnitureHit", center);
 			SingletonMonoBehaviour<AudioHub>.instance.Play("livingFurnitureOuch", center);
 			movement.Hit();
-			normalized.y = 0f;
-			normalized.Normalize();
-			normalized.y = 0.2f;
+			toHitter.y = 0f;
+			toHitter.Normalize();
+			toHitter.y = 0.2f;
 			if (movement.state != FurnitureMovement.State.Attacking)
 			{
-				body.AddForce(-normalized * 5f, ForceMode.Impulse);
+				body.AddForce(-toHitter * 5f, ForceMode.Impulse);
 			}
 			return Hitable.HitResult.Default;
 		}
@@ -310,7 +307,7 @@ public class LivingFurniture : MonoBehaviour
 		int lightStreaks = 5;
 		for (int streaks = 0; streaks < lightStreaks; streaks++)
 		{
-			ps.startRotation = (-90f + 180f / (float)lightStreaks * (float)streaks) * Mathf.Deg2Rad;
+			ps.startRotation = (-90f + 180f / lightStreaks * streaks) * Mathf.Deg2Rad;
 			ps.Emit(1);
 		}
 		SingletonMonoBehaviour<ParticlesManager>.instance.EmitAtPosition("furnitureKilledSmoke", explodePos, 20);
@@ -344,7 +341,7 @@ public class LivingFurniture : MonoBehaviour
 	}
 	private void FixedUpdate()
 	{
-		if (!(base.transform == null) && movement.state != FurnitureMovement.State.Death)
+		if (transform != null && movement.state != FurnitureMovement.State.Death)
 		{
 			movement.UpdateMovement();
 		}
