@@ -19,13 +19,13 @@ public class Counter : MonoBehaviour
 	{
 		if (invisibleIfZero)
 		{
-			base.gameObject.SetActive(count != 0);
+			gameObject.SetActive(count != 0);
 		}
 		if (text != null)
 		{
 			text.text = count.ToString();
 		}
-		if (icon != null && base.gameObject.activeInHierarchy)
+		if (icon != null && gameObject.activeInHierarchy)
 		{
 			StopAllCoroutines();
 			StartCoroutine(AnimateIconRoutine());

@@ -7,14 +7,14 @@ public class LivingFurnitureAnimator : VertexAnimator
 	public void SetEyes(FurnitureEye[] eyes)
 	{
 		this.eyes = eyes;
-		foreach (FurnitureEye obj in eyes)
+		foreach (FurnitureEye eye in eyes)
 		{
-			Vector3 zero = Vector3.zero;
-			for (Transform transform = obj.transform.parent; transform != furnitureParent; transform = transform.parent)
+			Vector3 offset = Vector3.zero;
+			for (Transform parent = eye.transform.parent; parent != furnitureParent; parent = parent.parent)
 			{
-				zero += transform.localPosition;
+				offset += parent.localPosition;
 			}
-			obj.meshOffset = zero;
+			eye.meshOffset = offset;
 		}
 	}
 	public override void Init(Transform addToThis)
@@ -41,8 +41,7 @@ public class LivingFurnitureAnimator : VertexAnimator
 	{
 		if (eyes != null)
 		{
-			FurnitureEye[] array = eyes;
-			foreach (FurnitureEye furnitureEye in array)
+			foreach (FurnitureEye furnitureEye in eyes)
 			{
 				furnitureEye.triggerAnimator.Trigger(animation);
 			}

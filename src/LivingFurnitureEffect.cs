@@ -51,20 +51,20 @@ public class LivingFurnitureEffect : MonoBehaviour
 			particles = new ParticleSystem.Particle[pSystem.maxParticles];
 		}
 		pSystem.Stop();
-		base.transform.parent = null;
-		int particles2 = pSystem.GetParticles(particles);
-		for (int i = 0; i < particles2; i++)
+		transform.parent = null;
+		int particleCount = pSystem.GetParticles(particles);
+		for (int i = 0; i < particleCount; i++)
 		{
 			Vector3 position = particles[i].position;
 			position.y = 0f;
-			Vector3 position2 = base.transform.position;
-			position2.y = 0f;
-			Vector3 normalized = (position2 - position).normalized;
-			normalized.y = normalized.z;
-			normalized.z = 0f;
-			particles[i].velocity = normalized * 2f;
+			Vector3 center = transform.position;
+			center.y = 0f;
+			Vector3 direction = (center - position).normalized;
+			direction.y = direction.z;
+			direction.z = 0f;
+			particles[i].velocity = direction * 2f;
 		}
-		pSystem.SetParticles(particles, particles2);
+		pSystem.SetParticles(particles, particleCount);
 		destroyer.enabled = true;
 	}
 }

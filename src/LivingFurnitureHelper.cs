@@ -15,9 +15,9 @@ public class LivingFurnitureHelper : SingletonMonoBehaviour<LivingFurnitureHelpe
 	{
 		SingletonMonoBehaviour<RoomController>.instance.OnEnterNewRoom += EnterNewRoomSegment;
 	}
-	private void EnterNewRoomSegment(RoomSegment obj)
+	private void EnterNewRoomSegment(RoomSegment segment)
 	{
-		obj.partOfRoom.ActivateLivingFurniture();
+		segment.partOfRoom.ActivateLivingFurniture();
 	}
 	public static bool isLookingAt(Vector3 targetDir, Vector3 currentDir, float angleSpan)
 	{
@@ -29,7 +29,7 @@ public class LivingFurnitureHelper : SingletonMonoBehaviour<LivingFurnitureHelpe
 		angle = Vector3.Angle(targetDir, currentDir);
 		if (Vector3.Cross(targetDir, currentDir).y > 0f)
 		{
-			angle = 0f - angle;
+			angle = -angle;
 		}
 		return Mathf.Abs(angle) < angleSpan;
 	}

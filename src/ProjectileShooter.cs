@@ -31,17 +31,17 @@ public class ProjectileShooter : MonoBehaviour
 	{
 		Stop();
 		shootSmokeParticles.Emit(20);
-		SingletonMonoBehaviour<AudioHub>.instance.Play("projectileShoot", base.transform.position);
+		SingletonMonoBehaviour<AudioHub>.instance.Play("projectileShoot", transform.position);
 		Projectile projectile = Object.Instantiate(SingletonMonoBehaviour<LivingFurnitureHelper>.instance.projectilePrefab);
-		projectile.transform.position = base.transform.position;
-		projectile.transform.rotation = base.transform.rotation;
-		projectile.parent = base.transform.parent;
+		projectile.transform.position = transform.position;
+		projectile.transform.rotation = transform.rotation;
+		projectile.parent = transform.parent;
 		projectile.SetProp(style);
 	}
 	private IEnumerator DelayedDelete()
 	{
 		yield return new WaitForSeconds(3f);
-		Object.Destroy(base.gameObject);
+		Object.Destroy(gameObject);
 	}
 	private void Update()
 	{

@@ -9,31 +9,25 @@ public class VertexAnimator : MonoBehaviour
 	public virtual void Init(Transform addToThis)
 	{
 		furnitureParent = addToThis;
-		base.transform.parent = furnitureParent;
-		base.transform.localPosition = Vector3.zero;
+		transform.parent = furnitureParent;
+		transform.localPosition = Vector3.zero;
 		renderers = furnitureParent.GetComponentsInChildren<MeshRenderer>();
-		int num = renderers.Length;
-		for (int i = 0; i < num; i++)
+		int rendererCount = renderers.Length;
+		for (int i = 0; i < rendererCount; i++)
 		{
 			Renderer renderer = renderers[i];
-			Vector3 zero = Vector3.zero;
-			if (!(renderer.transform == furnitureParent))
+			Vector3 offset = Vector3.zero;
+			if (renderer.transform != furnitureParent)
 			{
-				Vector3 localPosition = renderer.transform.localPosition;
-				zero.x = localPosition.x;
-				zero.y = localPosition.y;
-				zero.z = localPosition.z;
-				Transform transform = renderer.transform.parent;
-				while (transform != furnitureParent)
+				offset = renderer.transform.localPosition;
+				Transform parent = renderer.transform.parent;
+				while (parent != furnitureParent)
 				{
-					localPosition = transform.localPosition;
-					zero.x += localPosition.x;
-					zero.y += localPosition.y;
-					zero.z += localPosition.z;
-					transform = transform.parent;
+					offset += parent.localPosition;
+					parent = parent.parent;
 				}
 			}
-			renderer.material.SetVector("_SubmeshOffset", zero);
+			renderer.material.SetVector("_SubmeshOffset", offset);
 		}
 	}
 	private void Update()
@@ -42,8 +36,7 @@ public class VertexAnimator : MonoBehaviour
 	}
 	protected virtual void SetAnimationValues()
 	{
-		MeshRenderer[] array = renderers;
-		foreach (MeshRenderer meshRenderer in array)
+		foreach (MeshRenderer meshRenderer in renderers)
 		{
 			meshRenderer.material.SetFloat("_Stretch", stretch);
 			meshRenderer.material.SetFloat("_Bend", bend);
