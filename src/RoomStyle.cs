@@ -31,66 +31,66 @@ public class RoomStyle : ScriptableObject
 	}
 	public string GetDestroyableFurniture(bool decrease = false)
 	{
-		float num = 0f;
+		float totalWeight = 0f;
 		List<ItemWeighting> list = new List<ItemWeighting>();
 		for (int i = 0; i < furniture.Length; i++)
 		{
 			if (furniture[i].destroyableFurniture)
 			{
 				list.Add(furniture[i]);
-				num += furniture[i].weight;
+				totalWeight += furniture[i].weight;
 			}
 		}
-		return GetWeightedItem(list.ToArray(), num, decrease);
+		return GetWeightedItem(list.ToArray(), totalWeight, decrease);
 	}
 	public string GetHangingFurniture()
 	{
-		float num = 0f;
+		float totalWeight = 0f;
 		List<ItemWeighting> list = new List<ItemWeighting>();
 		for (int i = 0; i < furniture.Length; i++)
 		{
 			if (furniture[i].hangingFurniture)
 			{
 				list.Add(furniture[i]);
-				num += furniture[i].weight;
+				totalWeight += furniture[i].weight;
 			}
 		}
-		return GetWeightedItem(list.ToArray(), num, false);
+		return GetWeightedItem(list.ToArray(), totalWeight, false);
 	}
 	public string GetFurniture(bool decrease = false, bool includeHanging = false)
 	{
-		float num = 0f;
+		float totalWeight = 0f;
 		List<ItemWeighting> list = new List<ItemWeighting>();
 		for (int i = 0; i < furniture.Length; i++)
 		{
 			if (includeHanging || !furniture[i].hangingFurniture)
 			{
 				list.Add(furniture[i]);
-				num += furniture[i].weight;
+				totalWeight += furniture[i].weight;
 			}
 		}
-		return GetWeightedItem(list.ToArray(), num, decrease);
+		return GetWeightedItem(list.ToArray(), totalWeight, decrease);
 	}
-	private string GetWeightedItem(ItemWeighting[] array, float totalWeight, bool decrease, bool isProp = false)
+	private string GetWeightedItem(ItemWeighting[] items, float totalWeight, bool decrease, bool isProp = false)
 	{
-		float num = UnityEngine.Random.Range(0f, totalWeight);
+		float pick = UnityEngine.Random.Range(0f, totalWeight);
 		totalWeight = 0f;
-		string text = null;
-		for (int i = 0; i < array.Length; i++)
+		string itemName = null;
+		for (int i = 0; i < items.Length; i++)
 		{
-			ItemWeighting itemWeighting = array[i];
-			if (num <= totalWeight + itemWeighting.weight)
+			ItemWeighting itemWeighting = items[i];
+			if (pick <= totalWeight + itemWeighting.weight)
 			{
-				text = itemWeighting.name;
+				itemName = itemWeighting.name;
 				if (decrease)
 				{
 					DecreaseItemAmount(itemWeighting, isProp);
 				}
-				return text;
+				return itemName;
 			}
 			totalWeight += itemWeighting.weight;
 		}
-		return text;
+		return itemName;
 	}
 	private void DecreaseItemAmount(ItemWeighting fw, bool isProp = false)
 	{
@@ -138,13 +138,13 @@ public class RoomStyle : ScriptableObject
 	}
 	public string GetProp(bool decrease = true)
 	{
-		float num = 0f;
+		float totalWeight = 0f;
 		List<ItemWeighting> list = new List<ItemWeighting>();
 		for (int i = 0; i < props.Length; i++)
 		{
 			list.Add(props[i]);
-			num += props[i].weight;
+			totalWeight += props[i].weight;
 		}
-		return GetWeightedItem(list.ToArray(), num, decrease, isProp: true);
+		return GetWeightedItem(list.ToArray(), totalWeight, decrease, isProp: true);
 	}
 }
