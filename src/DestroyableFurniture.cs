@@ -29,14 +29,14 @@ public class DestroyableFurniture : Furniture {
 		ReleaseProps();
 
 		Collider coll = GetComponent<Collider>();
-		Transform id = SplitterTransform.instance.GetTransformed(coll);
+		Transform split = SplitterTransform.instance.GetTransformed(coll);
 
-		splitable.Split(id, trashIsBox);
+		splitable.Split(split, trashIsBox);
 
-		ParticlesManager.instance.EmitAtPosition("breakDust", id.position, 40);
-		ParticlesManager.instance.EmitAtPosition("woodDebris", id.position, 15, baseColor);
+		ParticlesManager.instance.EmitAtPosition("breakDust", split.position, 40);
+		ParticlesManager.instance.EmitAtPosition("woodDebris", split.position, 15, baseColor);
 		AudioHub.instance.Play("furnitureHit", transform.position);
-		AudioHub.instance.Play("furnitureBreak", id.position);
+		AudioHub.instance.Play("furnitureBreak", split.position);
 
 		return Hitable.HitResult.Default;
 	}

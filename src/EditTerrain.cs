@@ -27,8 +27,8 @@ public static class EditTerrain
 
     private static float MoveWithinBlock(float pos, float norm, bool adjacent = false)
     {
-        float a = .45f;
-        pos /= a;
+        float offset = .45f;
+        pos /= offset;
 
         if (pos - (int)pos == 0.5f || pos - (int)pos == -0.5f)
         {
@@ -41,7 +41,7 @@ public static class EditTerrain
                 pos -= (norm / 2);
             }
         }
-        return pos * a;
+        return pos * offset;
     }
 
     public static bool SetBlock(RaycastHit hit, Block block, bool adjacent = false)

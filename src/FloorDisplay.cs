@@ -17,11 +17,11 @@ public class FloorDisplay : MonoBehaviour
 		defaultPos = transform.localPosition;
 	}
 
-	void OnEnterNewRoom (RoomSegment obj)
+	void OnEnterNewRoom (RoomSegment segment)
 	{
-		if (obj.position.y + 1 != currentFloor) {
+		if (segment.position.y + 1 != currentFloor) {
 			StopAllCoroutines ();
-			StartCoroutine (ShowRoutine (obj.position.y + 1));
+			StartCoroutine (ShowRoutine (segment.position.y + 1));
 		}
 	}
 

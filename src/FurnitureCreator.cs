@@ -143,10 +143,10 @@ public class FurnitureCreator
                 room.partOfRoom.GetRoomStyle().DecreaseFurnitureAmount(furnitureResource.name);
 
 
-                Furniture buster2 = CreateFurniture(buster, furnitureResource, parallelDir);
+                Furniture busterFurniture = CreateFurniture(buster, furnitureResource, parallelDir);
 
-                tempCullables.Add(buster2);
-                room.AddPropPositions(buster2);
+                tempCullables.Add(busterFurniture);
+                room.AddPropPositions(busterFurniture);
 
 
                 maxCount--;

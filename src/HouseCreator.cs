@@ -230,10 +230,10 @@ public class HouseCreator : SingletonMonoBehaviour<HouseCreator>
                     int roomOrderedIndex = houseData.roomsOrdered.IndexOf(fuseRoom);
                     for (int f = roomOrderedIndex + 1; f < houseData.roomsOrdered.Count; f++)
                     {
-                        Room oor = houseData.roomsOrdered[f];
-                        if (oor.GetFloor() != roomFloor || oor.GetHorizontalDoorway() == null) continue;
+                        Room laterRoom = houseData.roomsOrdered[f];
+                        if (laterRoom.GetFloor() != roomFloor || laterRoom.GetHorizontalDoorway() == null) continue;
 
-                        roomsWithDoors.Add(oor);
+                        roomsWithDoors.Add(laterRoom);
                     }
 
                     if (roomsWithDoors.Count > 0)
@@ -264,11 +264,11 @@ public class HouseCreator : SingletonMonoBehaviour<HouseCreator>
 
             /* ORIENTATION */
             RoomSegment seg = fuseBoxRoom.GetSegmentFurthestFromDoor();
-            int orirentationRotation = Random.Range(0, 4);
+            int orientationRotation = Random.Range(0, 4);
 
             Direction chosenWallDir = Direction.south;
 
-            for (int o = 0; o < orirentationRotation; o++) chosenWallDir = DirectionHelper.CW(chosenWallDir);
+            for (int o = 0; o < orientationRotation; o++) chosenWallDir = DirectionHelper.CW(chosenWallDir);
 
             WorldPos pos = new WorldPos(seg.position);
             pos.x *= roomSize;
@@ -278,7 +278,7 @@ public class HouseCreator : SingletonMonoBehaviour<HouseCreator>
 
             for (int i = 0; i < 4; i++)
             {
-                orirentationRotation = (orirentationRotation + 1) % 4;
+                orientationRotation = (orientationRotation + 1) % 4;
                 chosenWallDir = DirectionHelper.CW(chosenWallDir);
 
                 if (seg.GetWallType(chosenWallDir) == RoomSegment.WallType.open) continue;
@@ -308,7 +308,7 @@ public class HouseCreator : SingletonMonoBehaviour<HouseCreator>
             Fusebox fusebox = Object.Instantiate<Fusebox>(fuseboxPrefab);
             fusebox.transform.position = fuseRoomPosition;
             fusebox.parentRoomSegment = seg;
-            fusebox.transform.rotation = Quaternion.Euler(0, orirentationRotation * 90, 0);
+            fusebox.transform.rotation = Quaternion.Euler(0, orientationRotation * 90, 0);
 
             pos.y -= (orientationOffset - 1);
 
@@ -518,9 +518,9 @@ public class HouseCreator : SingletonMonoBehaviour<HouseCreator>
 
             while (treasureRooms.Count < maxWarpCount && leftovers.Count > 0)
             {
-                Room leftROom = leftovers[Random.Range(0, leftovers.Count)];
-                treasureRooms.Add(leftROom);
-                leftovers.Remove(leftROom);
+                Room leftoverRoom = leftovers[Random.Range(0, leftovers.Count)];
+                treasureRooms.Add(leftoverRoom);
+                leftovers.Remove(leftoverRoom);
             }
         }
 

@@ -802,7 +802,7 @@ public class HouseRoomGenerator
                 deadends.Add(room);
             }
         }
-        int countAt5 = 0;
+        int questDeadEndCount = 0;
 
         List<Room> questLocations = new List<Room>();
         foreach (RoomSegment seg in roomsOrderedByPath)
@@ -834,7 +834,7 @@ public class HouseRoomGenerator
                             if (!questLocations.Contains(dead))
                             {
                                 questLocations.Add(dead);
-                                countAt5++;
+                                questDeadEndCount++;
                             }
                         }
                     }
@@ -842,7 +842,7 @@ public class HouseRoomGenerator
             }
         }
 
-        Debug.Log("questlocations: " + questLocations.Count + "  deadends: " + deadends.Count + "  quest deadends: " + countAt5);
+        Debug.Log("questlocations: " + questLocations.Count + "  deadends: " + deadends.Count + "  quest deadends: " + questDeadEndCount);
         house.questLocationsOrdered = questLocations;
     }
 
