@@ -31,7 +31,7 @@ public class Door : Cullable {
 			GameObject prefab = Resources.Load<GameObject>("Doors/Plank");
 
 			for (int i = 0; i < 3; i++) {
-				GameObject newBlocker = Instantiate(prefab) as GameObject;
+				GameObject newBlocker = Instantiate(prefab);
 				Vector3 pos = transform.position + Vector3.up * 0.75f * (i + 1);
 				pos += DirectionHelper.DirToPos(DirectionHelper.CW(direction)).ToVector3() * 0.9f;
 
@@ -189,7 +189,7 @@ public class Door : Cullable {
 		}
 
 		if (locked) {
-			forceParticles = Instantiate(KillRoomController.instance.barrierParticlesPrefab) as ParticleSystem;
+			forceParticles = Instantiate(KillRoomController.instance.barrierParticlesPrefab);
 			forceParticles.transform.position = centerPoint;
 			forceParticles.Emit(10);
 			forceParticles.Play();

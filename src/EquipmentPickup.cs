@@ -7,7 +7,7 @@ public class EquipmentPickup : Pickup
 		base.Start ();
 
 		// Add particles to show that it's a pickup
-		Transform particles = (Transform)GameObject.Instantiate (SingletonMonoBehaviour<Equipment>.instance.pickupParticlesPrefab);
+		Transform particles = Instantiate (SingletonMonoBehaviour<Equipment>.instance.pickupParticlesPrefab);
 		particles.parent = transform;
 		particles.localPosition = Vector3.zero;
 	}

@@ -230,7 +230,7 @@ public class FurnitureCreator
         while (maxCount > 0 && tempCullables.Count > 0)
         {
             int index = Random.Range(0, tempCullables.Count);
-            Furniture cullable = (Furniture)tempCullables[index];
+            Furniture cullable = tempCullables[index];
             tempCullables.Remove(cullable);
 
 

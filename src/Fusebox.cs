@@ -126,7 +126,7 @@ public class Fusebox : QuestItem {
 		display = new Diode[height, width];
 		for (int x = 0; x < width; x++) {
 			for (int z = 0; z < height; z++) {
-				Diode diode = Instantiate(displayDiodePrefab) as Diode;
+				Diode diode = Instantiate(displayDiodePrefab);
 				diode.transform.parent = displayAnchor;
 				diode.transform.localPosition = new Vector3(z * -diodeSpacing, x * diodeSpacing, 0);
 				diode.transform.localRotation = Quaternion.identity;

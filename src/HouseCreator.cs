@@ -443,7 +443,7 @@ public class HouseCreator : SingletonMonoBehaviour<HouseCreator>
                 var doorPosition = (doorway.position.ToVector3() + doorOffset) * 0.45f;
                 var doorPrefab = Resources.Load<Door>(resourcePath);
                 var doorRotation = xAligned ? Quaternion.identity : Quaternion.Euler(0, 90, 0);
-                var door = Object.Instantiate(doorPrefab, doorPosition, doorRotation) as Door;
+                var door = Object.Instantiate(doorPrefab, doorPosition, doorRotation);
 
                 door.transform.parent = house.transform;
 
@@ -698,7 +698,7 @@ public class HouseCreator : SingletonMonoBehaviour<HouseCreator>
 
         GameObject houseAdder = Resources.Load<GameObject>("Call House Adder");
 
-        GameObject newHouseAdder = (GameObject)Object.Instantiate(houseAdder);
+        GameObject newHouseAdder = Object.Instantiate(houseAdder);
 
         newHouseAdder.transform.position = playerStopPos;
         newHouseAdder.transform.parent = house.transform;

@@ -15,7 +15,7 @@ public class HurtDirectionHandler : SingletonMonoBehaviour<HurtDirectionHandler>
 		hurtDirections = new HurtDirection[numberOfHurtDirections];
 
 		for (int i = 0; i < numberOfHurtDirections; i++) {
-			HurtDirection dir = (HurtDirection)Instantiate (hurtDirectionPrefab);
+			HurtDirection dir = Instantiate (hurtDirectionPrefab);
 			dir.transform.SetParent (transform);
 			dir.transform.localPosition = Vector3.zero;
 			dir.transform.localScale = Vector3.one;
