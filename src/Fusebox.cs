@@ -71,14 +71,14 @@ public class Fusebox : QuestItem {
 			newCircuit.y = Mathf.Clamp(newCircuit.y, 0, display.GetLength(1) - 1);
 
 			if (!display[newCircuit.x, newCircuit.y].isLit) {
-				RoomSegment oldSegment = segments[Mathf.Min(circuit.x, display.GetLength(0) - 2)/5, parentRoomSegment.position.y, Mathf.Min(circuit.y, display.GetLength(1) - 2)/5];
+				RoomSegment oldSegment = segments[Mathf.Min(circuit.x, display.GetLength(0) - 2)/roomSize, parentRoomSegment.position.y, Mathf.Min(circuit.y, display.GetLength(1) - 2)/roomSize];
 
 				Diode oldPos = display[circuit.x, circuit.y];
 				oldPos.LitColor(oldPos.type == Diode.DiodeType.Wall ? litWall : Color.white);
 				circuit = newCircuit;
 				display[circuit.x, circuit.y].LitColor(Color.yellow);
 
-				RoomSegment newSegment = segments[Mathf.Min(circuit.x, display.GetLength(0) - 2)/5, parentRoomSegment.position.y, Mathf.Min(circuit.y, display.GetLength(1) - 2)/5];
+				RoomSegment newSegment = segments[Mathf.Min(circuit.x, display.GetLength(0) - 2)/roomSize, parentRoomSegment.position.y, Mathf.Min(circuit.y, display.GetLength(1) - 2)/roomSize];
 
 				if (newSegment != oldSegment) {
 					if (!segmentsWithElectricity.Contains(newSegment)) {
