@@ -85,7 +85,7 @@ public class LightManager : SingletonMonoBehaviour<LightManager>
         outdoorLight.gameObject.SetActive(!lamp);
     }
     
-    void UpdateLightFade2()
+    void UpdateLightFadeToClosestSource()
     {
         var fromSetting = isIndoor ? inDoors : outDoors;
         var toSetting = fromSetting;
