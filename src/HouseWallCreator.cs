@@ -11,7 +11,7 @@ public class HouseWallCreator
     private HouseData data;
     private House house;
     private FurnitureCreator furnitureCreator;
-    private int size = HouseCreator.roomSize;
+    private int roomSize = HouseCreator.roomSize;
 
     public HouseWallCreator(House house, FurnitureCreator furnitureCreator)
     {
@@ -40,10 +40,10 @@ public class HouseWallCreator
         WorldPos origin = GetOrigin(seg);
         int top = data.GetFloorPosition(seg.position.y + 1);
 
-        Fill(seg, Direction.down, origin, origin + new WorldPos(size, 0, size));
+        Fill(seg, Direction.down, origin, origin + new WorldPos(roomSize, 0, roomSize));
         if (seg.position.y == data.floorCount - 1)
         {
-            Fill(seg, Direction.up, new WorldPos(origin.x, top, origin.z), new WorldPos(origin.x + size, top, origin.z + size));
+            Fill(seg, Direction.up, new WorldPos(origin.x, top, origin.z), new WorldPos(origin.x + roomSize, top, origin.z + roomSize));
         }
 
         // each segment builds its west and south walls, the segments at the edge also the outer east and north walls
@@ -53,25 +53,25 @@ public class HouseWallCreator
             bool ownWall = dir == Direction.west || dir == Direction.south;
             if (!(ownWall ? seg.GetWallType(dir) != RoomSegment.WallType.open : outer)) continue;
 
-            WorldPos wall = origin + new WorldPos(dir == Direction.east ? size : 0, 0, dir == Direction.north ? size : 0);
-            Fill(seg, dir, Along(dir, wall, 0, 1), Along(dir, wall, size, top - origin.y - 1));
+            WorldPos wall = origin + new WorldPos(dir == Direction.east ? roomSize : 0, 0, dir == Direction.north ? roomSize : 0);
+            Fill(seg, dir, Along(dir, wall, 0, 1), Along(dir, wall, roomSize, top - origin.y - 1));
 
             if (seg == data.startSegment && dir == Direction.south)
             {
-                Vector3 entrance = (data.worldPos + Along(dir, wall, size / 2, 0)).ToVector3() + new Vector3(0.5f, 0.5f, 0);
+                Vector3 entrance = (data.worldPos + Along(dir, wall, roomSize / 2, 0)).ToVector3() + new Vector3(0.5f, 0.5f, 0);
                 seg.doorsOutsidePositions.Add(entrance * 0.45f);
                 CarveDoor(dir, wall);
             }
             else if (outer)
             {
-                int from = size / 2;
+                int from = roomSize / 2;
                 Fill(null, dir, Along(dir, wall, from, windowHeight), Along(dir, wall, from + 1, windowHeight + 1));
                 seg.windows.Add(new KeyValuePair<Direction, WorldPos>(dir, data.worldPos + Along(dir, wall, from + 1, windowHeight + 1)));
             }
             else if (seg.GetWallType(dir) == RoomSegment.WallType.door)
             {
                 Doorway doorway = seg.doorways[dir];
-                doorway.position = data.worldPos + Along(dir, wall, size / 2, 0);
+                doorway.position = data.worldPos + Along(dir, wall, roomSize / 2, 0);
                 if (doorway.type == Doorway.DoorType.None)
                 {
                     doorway.type = Doorway.DoorType.Default;
@@ -83,7 +83,7 @@ public class HouseWallCreator
 
     private void CarveDoor(Direction dir, WorldPos wall)
     {
-        int from = size / 2 - doorWidth / 2 + 1;
+        int from = roomSize / 2 - doorWidth / 2 + 1;
         Fill(null, dir, Along(dir, wall, from, 1), Along(dir, wall, from + doorWidth - 1, doorHeight));
 
         // the way through the door stays free of furniture on both sides
@@ -123,7 +123,7 @@ public class HouseWallCreator
 
     private WorldPos GetOrigin(RoomSegment seg)
     {
-        return new WorldPos(seg.position.x * size, data.GetFloorPosition(seg.position.y), seg.position.z * size);
+        return new WorldPos(seg.position.x * roomSize, data.GetFloorPosition(seg.position.y), seg.position.z * roomSize);
     }
 
     // a block in the wall through wallOrigin that runs along x (north, south) or z (east, west)
@@ -148,7 +148,7 @@ public class HouseWallCreator
             {
                 for (int z = from.z; z <= to.z; z++)
                 {
-                    Block block = seg == null ? new BlockAir() : (Block)new BlockMulti(brush, new WorldPos(x, y, z));
+                    Block block = seg == null ? new BlockAir() : new BlockMulti(brush, new WorldPos(x, y, z));
                     world.SetBlock(data.worldPos.x + x, data.worldPos.y + y, data.worldPos.z + z, block, true);
                 }
             }
