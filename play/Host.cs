@@ -72,70 +72,70 @@ NAME: part of the object's name or its parent's, any case; the nearest to the pl
 
 	public string Run (string line)
 	{
-		string[] a = line.Split (new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-		if (a.Length == 0) {
+		string[] words = line.Split (new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) {
 			return "";
 		}
 		TextWriter console = Console.Out;
-		StringWriter o = new StringWriter (CultureInfo.InvariantCulture);
-		Console.SetOut (o);
+		StringWriter output = new StringWriter (CultureInfo.InvariantCulture);
+		Console.SetOut (output);
 		try {
-			switch (a [0]) {
+			switch (words [0]) {
 			case "frames":
-				EngineLoop.Run (int.Parse (a [1]));
+				EngineLoop.Run (int.Parse (words [1]));
 				break;
 			case "click":
-				EngineLoop.PressMouse (int.Parse (a [1]));
+				EngineLoop.PressMouse (int.Parse (words [1]));
 				EngineLoop.Run (1);
 				break;
 			case "key":
-				EngineLoop.PressKey ((KeyCode)Enum.Parse (typeof(KeyCode), a [1], true));
+				EngineLoop.PressKey ((KeyCode)Enum.Parse (typeof(KeyCode), words [1], true));
 				EngineLoop.Run (1);
 				break;
 			case "axis":
-				EngineLoop.SetAxis (a [1], F (a [2]));
+				EngineLoop.SetAxis (words [1], F (words [2]));
 				EngineLoop.Run (1);
 				break;
 			case "goto":
-				Scene.Goto (int.Parse (a [1]), int.Parse (a [2]), int.Parse (a [3]));
+				Scene.Goto (int.Parse (words [1]), int.Parse (words [2]), int.Parse (words [3]));
 				EngineLoop.Run (2);
-				o.WriteLine ("player at " + P (Me));
+				output.WriteLine ("player at " + P (Me));
 				break;
 			case "at":
-				Scene.player.transform.position = new Vector3 (F (a [1]), F (a [2]), F (a [3]));
+				Scene.player.transform.position = new Vector3 (F (words [1]), F (words [2]), F (words [3]));
 				EngineLoop.Run (2);
 				break;
 			case "look":
-				Look (o);
+				Look (output);
 				break;
 			case "status":
-				Status (o);
+				Status (output);
 				break;
 			case "interact":
-				Interactable it = Nearest<Interactable> (a [1]);
-				o.WriteLine ("interact " + Name (it) + " at " + P (it.transform.position));
+				Interactable it = Nearest<Interactable> (words [1]);
+				output.WriteLine ("interact " + Name (it) + " at " + P (it.transform.position));
 				it.Interact ();
 				EngineLoop.Run (1);
 				break;
 			case "hover":
-				Interactable hov = Nearest<Interactable> (a [1]);
-				o.WriteLine ("hover " + Name (hov) + " " + a [2]);
-				hov.Hover (a [2] == "on");
+				Interactable hovered = Nearest<Interactable> (words [1]);
+				output.WriteLine ("hover " + Name (hovered) + " " + words [2]);
+				hovered.Hover (words [2] == "on");
 				EngineLoop.Run (1);
 				break;
 			case "hit":
-				Hitable h = Nearest<Hitable> (a [1], x => x.HasDelegate () || x is Plank);
-				o.WriteLine ("hit " + Name (h) + ": " + h.Hit (new HitData { hitBy = Scene.player.transform, hitPos = h.transform.position }));
+				Hitable hitable = Nearest<Hitable> (words [1], x => x.HasDelegate () || x is Plank);
+				output.WriteLine ("hit " + Name (hitable) + ": " + hitable.Hit (new HitData { hitBy = Scene.player.transform, hitPos = hitable.transform.position }));
 				EngineLoop.Run (1);
 				break;
 			case "use":
-				Prop used = Nearest<Prop> (a [1]);
-				o.WriteLine ("use " + Name (used) + ": " + used.TryUse ());
+				Prop used = Nearest<Prop> (words [1]);
+				output.WriteLine ("use " + Name (used) + ": " + used.TryUse ());
 				EngineLoop.Run (1);
 				break;
 			case "throw":
-				Prop thrown = Nearest<Prop> (a [1]);
-				o.WriteLine ("throw " + Name (thrown));
+				Prop thrown = Nearest<Prop> (words [1]);
+				output.WriteLine ("throw " + Name (thrown));
 				thrown.Throw (Scene.player.transform.forward);
 				EngineLoop.Run (1);
 				break;
@@ -143,36 +143,36 @@ NAME: part of the object's name or its parent's, any case; the nearest to the pl
 				done = true;
 				break;
 			default:
-				o.Write (Help);
+				output.Write (Help);
 				break;
 			}
 		} catch (Exception e) {
-			o.WriteLine (e.GetType ().Name + ": " + e.Message);
+			output.WriteLine (e.GetType ().Name + ": " + e.Message);
 		} finally {
 			Console.SetOut (console);
 		}
-		return o + Changes ();
+		return output + Changes ();
 	}
 
 	public string Changes ()
 	{
-		StringWriter o = new StringWriter ();
+		StringWriter output = new StringWriter ();
 		foreach (Text t in Scene.texts) {
 			string now = t != null && t.enabled && t.gameObject.activeInHierarchy ? t.text : "(hidden)";
 			string before;
 			if (shown.TryGetValue (t, out before) ? before != now : now != "(hidden)") {
-				o.WriteLine ("[ui] " + t.name + ": " + now);
+				output.WriteLine ("[ui] " + t.name + ": " + now);
 			}
 			shown [t] = now;
 		}
 		if (EngineLoop.sceneAsked != scene) {
 			scene = EngineLoop.sceneAsked;
-			o.WriteLine ("[scene] asked for " + scene);
+			output.WriteLine ("[scene] asked for " + scene);
 		}
-		return o.ToString ();
+		return output.ToString ();
 	}
 
-	void Status (TextWriter o)
+	void Status (TextWriter output)
 	{
 		GameController game = GameController.instance;
 		string input = "";
@@ -182,29 +182,29 @@ NAME: part of the object's name or its parent's, any case; the nearest to the pl
 			}
 		}
 		RoomSegment seg = RoomController.instance.currentRoom;
-		o.Write ("life {0:0.00}/{1:0.00}, kills {2}, eyes {3}, keys {4}, input {5}, room {6}, darkness {7:0.00}, scene {8}\n",
+		output.Write ("life {0:0.00}/{1:0.00}, kills {2}, eyes {3}, keys {4}, input {5}, room {6}, darkness {7:0.00}, scene {8}\n",
 			game.playerLife.life, game.playerLife.maxLife, game.playerStats.kills, game.playerStats.eyes,
 			CollectiblesInventory.instance.GetNumberOfItems (CollectibleItemType.Key), input,
 			seg == null ? "outside" : P (seg.position), LightManager.instance.GetDarkness (), EngineLoop.sceneAsked ?? "-");
 	}
 
-	void Look (TextWriter o)
+	void Look (TextWriter output)
 	{
 		RoomSegment seg = RoomController.instance.currentRoom;
 		if (seg == null) {
-			o.WriteLine ("outside, at " + P (Me));
+			output.WriteLine ("outside, at " + P (Me));
 			return;
 		}
 		Room room = seg.partOfRoom;
-		o.Write ("room of " + room.segments.Length + " segments:");
+		output.Write ("room of " + room.segments.Length + " segments:");
 		foreach (RoomSegment s in room.segments) {
-			o.Write (" " + P (s.position));
+			output.Write (" " + P (s.position));
 		}
-		o.WriteLine (room.isKillRoom ? " (kill room)" : "");
+		output.WriteLine (room.isKillRoom ? " (kill room)" : "");
 		foreach (RoomSegment s in room.segments) {
 			foreach (KeyValuePair<Direction, Doorway> d in s.doorways) {
 				if (d.Value.door != null) {
-					o.WriteLine ("  door " + d.Value.door.name + " " + d.Key + " of " + P (s.position) + ": "
+					output.WriteLine ("  door " + d.Value.door.name + " " + d.Key + " of " + P (s.position) + ": "
 					+ (d.Value.door.coll.enabled ? "closed" : "open") + (d.Value.door.locked ? ", locked" : ""));
 				}
 			}
@@ -218,11 +218,11 @@ NAME: part of the object's name or its parent's, any case; the nearest to the pl
 			}
 			LivingFurniture living = go.GetComponent<LivingFurniture> ();
 			if (living != null) {
-				o.WriteLine ("  living " + go.name + " at " + P (pos) + ": " + (living.movement == null ? "not started" : living.movement.state.ToString ()));
+				output.WriteLine ("  living " + go.name + " at " + P (pos) + ": " + (living.movement == null ? "not started" : living.movement.state.ToString ()));
 			} else if (go.GetComponent<Prop> () != null) {
-				o.WriteLine ("  prop " + go.name + " at " + P (pos));
+				output.WriteLine ("  prop " + go.name + " at " + P (pos));
 			} else if (go.GetComponent<Interactable> () != null) {
-				o.WriteLine ("  interactable " + go.name + " at " + P (pos));
+				output.WriteLine ("  interactable " + go.name + " at " + P (pos));
 			}
 		}
 	}

@@ -61,7 +61,7 @@ public class FlowTests : GameTest
 		Run ("click 0");
 		Run ("goto 2 0 0");
 		Run ("frames 60");
-		Assert.Equal (Vector3.Distance (Scene.player.transform.position, Scene.House.data.segments [2, 0, 0].doorsOutsidePositions [0]) / 5, lights.GetDarkness (), 2);
+		Assert.Equal (Vector3.Distance (Scene.player.transform.position, Scene.House.data.segments [2, 0, 0].doorsOutsidePositions [0]) / lights.maxDistanceToDoor, lights.GetDarkness (), 2);
 		Assert.False (flash.enabled);
 		Run ("goto 2 0 2");
 		string on = "";

@@ -16,7 +16,7 @@ public class FurnitureTests : GameTest
 		return Scene.House.data.segments.Cast<RoomSegment> ().SelectMany (s => s.livingFurniture).First (lf => lf.name.Contains (name));
 	}
 
-	public static string Near (Component c, float ahead)
+	public static string InFrontOf (Component c, float ahead)
 	{
 		Vector3 p = c.transform.position + c.transform.forward * ahead;
 		return string.Format (CultureInfo.InvariantCulture, "at {0} {1} {2}", p.x, p.y, p.z);
@@ -30,8 +30,8 @@ public class FurnitureTests : GameTest
 		Assert.False (chair.enabled);
 		Assert.Equal (State.Sleeping, chair.movement.state);
 		Run ("goto 3 0 0");
-		Run (Near (far, 0.6f));
-		Run (Near (chair, 0.6f));
+		Run (InFrontOf (far, 0.6f));
+		Run (InFrontOf (chair, 0.6f));
 		Assert.Equal (State.Wakeup, chair.movement.state);
 		Assert.True (chair.enabled);
 		Run ("frames 60");
@@ -89,7 +89,7 @@ public class FurnitureTests : GameTest
 		Assert.IsType<FlyingDoorShootMovement> (Living ("WallCabinet").movement);
 		Assert.IsType<FurnitureMovement> (Living ("Chair").movement);
 		Run ("click 0");
-		Run (Near (clock, 2));
+		Run (InFrontOf (clock, 2));
 		Rigidbody body = clock.GetComponent<Rigidbody> ();
 		Assert.False (body.useGravity || body.isKinematic);
 		Prop prop = EngineLoop.Objects.Select (go => go.GetComponent<Prop> ()).First (p => p != null);
@@ -111,8 +111,8 @@ public class FurnitureTests : GameTest
 		LivingFurniture wardrobe = Living ("Wardrobe");
 		Assert.IsType<DoorShootMovement> (wardrobe.movement);
 		Run ("click 0");
-		Run (Near (wardrobe, 0.5f));
-		Run (Near (wardrobe, 2));
+		Run (InFrontOf (wardrobe, 0.5f));
+		Run (InFrontOf (wardrobe, 2));
 		Run ("frames 40");
 		ProjectileShooter shooter = wardrobe.GetComponentInChildren<ProjectileShooter> ();
 		Assert.Equal (State.AttackPreparation, wardrobe.movement.state);

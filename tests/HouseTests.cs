@@ -29,7 +29,7 @@ public class HouseTests : GameTest
 		foreach (RoomSegment s in data.segments) {
 			Assert.Contains (s, s.partOfRoom.segments);
 			Assert.Contains (s.partOfRoom, data.rooms);
-			WorldPos o = new WorldPos (s.position.x * 13, data.GetFloorPosition (s.position.y), s.position.z * 13);
+			WorldPos o = new WorldPos (s.position.x * HouseCreator.roomSize, data.GetFloorPosition (s.position.y), s.position.z * HouseCreator.roomSize);
 			Assert.IsType<BlockMulti> (world.GetBlock (o + new WorldPos (8, 0, 1)));
 			Assert.Equal (s.west != RoomSegment.WallType.open, world.GetBlock (o + new WorldPos (0, 8, 1)) is BlockWall);
 			foreach (KeyValuePair<Direction, Doorway> d in s.doorways) {
@@ -76,11 +76,11 @@ public class HouseTests : GameTest
 		Assert.All (data.segments.Cast<RoomSegment> (), s => Assert.InRange (s.livingFurniture.Count, 0, 1));
 		foreach (Furniture f in All<Furniture> ()) {
 			RoomSegment s = Scene.House.GetRoomsegment (f.transform.position);
-			Vector3 q = f.transform.position / 0.45f, p = q - new Vector3 (s.position.x * 13, data.GetFloorPosition (s.position.y), s.position.z * 13);
+			Vector3 q = f.transform.position / 0.45f, p = q - new Vector3 (s.position.x * HouseCreator.roomSize, data.GetFloorPosition (s.position.y), s.position.z * HouseCreator.roomSize);
 			Vector3 front = f.transform.forward;
 			float depth = Mathf.Abs (front.x) > 0.5f ? p.x : p.z;
 			if (front.x + front.z < 0) {
-				depth = 13 - depth;
+				depth = HouseCreator.roomSize - depth;
 			}
 			Assert.Equal (f.hangingHeight + 0.5f, p.y, 2);
 			if (f.hangingHeight > 0) {
@@ -101,7 +101,7 @@ public class HouseTests : GameTest
 			}
 			RoomSegment t = data.GetRoom (b.position + WorldPos.up);
 			System.Func<Direction, bool> both = d => b.GetWallType (d) == RoomSegment.WallType.solid && t.GetWallType (d) == RoomSegment.WallType.solid;
-			Vector3 c = st.transform.position / 0.45f - new Vector3 (b.position.x * 13, 0, b.position.z * 13);
+			Vector3 c = st.transform.position / 0.45f - new Vector3 (b.position.x * HouseCreator.roomSize, 0, b.position.z * HouseCreator.roomSize);
 			if (c.x > 4 && c.x < 9) {
 				Assert.False (both (Direction.west) && both (Direction.north) || both (Direction.east) && both (Direction.north)
 				|| both (Direction.east) && both (Direction.south) || both (Direction.west) && both (Direction.south));

@@ -33,7 +33,7 @@ public class KillRoomTests : GameTest
 		foreach (LivingFurniture lf in living) {
 			string log = "";
 			for (int i = 0; i < 6 && lf.movement.state != State.Death; i++) {
-				Run (FurnitureTests.Near (lf, 1));
+				Run (FurnitureTests.InFrontOf (lf, 1));
 				Scene.player.transform.rotation = lf.transform.rotation;
 				log += Run ("hit 0)/(L)") + Run ("frames 15");
 			}

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public abstract class T2Test : GameTest
+public abstract class SceneObjectTest : GameTest
 {
 	protected static T Near<T> (string name) where T : Component
 	{
@@ -28,7 +28,7 @@ public abstract class T2Test : GameTest
 	}
 }
 
-public class PickupTests : T2Test
+public class PickupTests : SceneObjectTest
 {
 	[Fact]
 	public void KeyFromAPresentIsPickedUp ()

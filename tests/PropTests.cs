@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PropTests : T2Test
+public class PropTests : SceneObjectTest
 {
 	[Fact]
 	public void MedKitHealsUpToTheMaximumAndIsUsedUp ()
@@ -45,7 +45,7 @@ public class PropTests : T2Test
 	{
 		Run ("click 0");
 		DestroyableFurniture chair = Chair ("Vase");
-		Run (FurnitureTests.Near (chair, 0.5f));
+		Run (FurnitureTests.InFrontOf (chair, 0.5f));
 		Prop vase = Near<Prop> ("Vase"), book = Near<Prop> ("Book");
 		Collider seat = chair.GetComponent<Collider> ();
 		Run ("throw Book");
@@ -122,7 +122,7 @@ public class PropTests : T2Test
 	{
 		Run ("click 0");
 		DestroyableFurniture chair = Chair ("");
-		Run (FurnitureTests.Near (chair, 0.5f));
+		Run (FurnitureTests.InFrontOf (chair, 0.5f));
 		Prop prop = chair.GetComponentInChildren<Prop> ();
 		int trash = EngineLoop.Objects.Count (g => g.GetComponent<Trash> ()), dust = Emitted ("breakDust"), debris = Emitted ("woodDebris");
 		Assert.Contains (": Default", Run ("hit Chair"));

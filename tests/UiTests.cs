@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class UiTests : T2Test
+public class UiTests : SceneObjectTest
 {
 	[Fact]
 	public void MessageBubbleShowsThenFadesAfterThreeSeconds ()

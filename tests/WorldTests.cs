@@ -88,7 +88,7 @@ public class WorldTests : GameTest
 	{
 		Run ("click 0");
 		Run ("goto 3 0 0");
-		Run (FurnitureTests.Near (FurnitureTests.Living (3, 0, 0), 0.6f));
+		Run (FurnitureTests.InFrontOf (FurnitureTests.Living (3, 0, 0), 0.6f));
 		Assert.Contains ("life 0.80/1.00", Run ("frames 100") + Run ("status"));
 		HurtDirection marker = Find<HurtDirection> ();
 		Assert.Equal (135, marker.transform.eulerAngles.z, 2);
