@@ -41,11 +41,11 @@ namespace UnityEngine {
 				return;
 			}
 			frame = EngineLoop.running ? EngineLoop.frame : EngineLoop.frame - 1;
-			object y = routine.Current;
-			if (y is WaitForEndOfFrame) {
+			object yielded = routine.Current;
+			if (yielded is WaitForEndOfFrame) {
 				EngineLoop.endOfFrame.Add (this);
 			} else {
-				due = EngineLoop.Now + (y is WaitForSeconds w ? w.m_Seconds : 0.0);
+				due = EngineLoop.Now + (yielded is WaitForSeconds w ? w.m_Seconds : 0.0);
 				EngineLoop.waiting.Add (this);
 			}
 		}

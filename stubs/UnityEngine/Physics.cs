@@ -17,17 +17,17 @@ namespace UnityEngine {
 
 		// Entry distance of the ray into box b, and the face normal; false if the origin is inside or it misses.
 		static bool Enter (Vector3 o, Vector3 d, Bounds b, float maxDistance, out float dist, out Vector3 normal) {
-			Vector3 lo = b.min, hi = b.max;
+			Vector3 min = b.min, max = b.max;
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
 			normal = Vector3.zero;
 			for (int i = 0; i < 3; i++) {
 				float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-				float li = i == 0 ? lo.x : i == 1 ? lo.y : lo.z, hi_ = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
+				float lo = i == 0 ? min.x : i == 1 ? min.y : min.z, hi = i == 0 ? max.x : i == 1 ? max.y : max.z;
 				if (Math.Abs(di) < 1e-12f) {
-					if (oi < li || oi > hi_) { dist = 0f; return false; }
+					if (oi < lo || oi > hi) { dist = 0f; return false; }
 					continue;
 				}
-				float t1 = (li - oi) / di, t2 = (hi_ - oi) / di;
+				float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
 				if (t1 > t2) (t1, t2) = (t2, t1);
 				if (t1 > tmin) {
 					tmin = t1;

@@ -49,18 +49,18 @@ namespace UnityEngine {
 			set { SetParent (value, true); }
 		}
 		public void SetParent (Transform parent) => SetParent (parent, true);
-		internal void SetParent (Transform p, bool worldPositionStays) {
-			if (p == m_Parent) return;
+		internal void SetParent (Transform parent, bool worldPositionStays) {
+			if (parent == m_Parent) return;
 			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
 			bool was = go.activeInHierarchy;
 			m_Parent?.children.Remove (this);
-			m_Parent = p;
-			p?.children.Add (this);
+			m_Parent = parent;
+			parent?.children.Add (this);
 			if (worldPositionStays) {
 				position = pos;
 				rotation = rot;
-				ls = p == null ? scale : Divide (scale, p.lossyScale);
+				ls = parent == null ? scale : Divide (scale, parent.lossyScale);
 			}
 			go.ActiveChanged (was);
 		}
